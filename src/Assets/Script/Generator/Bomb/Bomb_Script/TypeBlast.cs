@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum TypeBlast
+{
+    NONE,
+    Normal,
+    Poison,
+    Stun,
+    Chicken,
+    SlowDown
+}

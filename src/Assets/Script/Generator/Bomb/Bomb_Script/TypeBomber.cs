@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TypeBomber
+{
+    NONE,
+    FallAndBlastWhenTimeUp,
+    FallAndBlastWhenContact,
+    OnPlace
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Character
+{
+    Bob,
+    Lola,
+    Ralph,
+    Tank
+}

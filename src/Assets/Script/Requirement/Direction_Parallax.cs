@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Direction_Parallax
+{
+    Top,
+    Left,
+    Right,
+    Bottom
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum LevelState
+{
+    Lock, // not possible
+    Unlock, // possible
+    Done // win
+}

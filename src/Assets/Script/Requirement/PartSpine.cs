@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum PartSpine
+{
+    BODY,
+    POWER_ATTACK,
+    POWER_JUMP,
+    ATTACK_FLY,
+    BULLET,
+    POWER_PLANT
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum PorjectileState
+{
+    START,
+    IDLE,
+    DIE
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum RuleObject
+{
+    Empty,
+    EnemySol,
+    EnemyAir,
+    PlatformSolid,
+    PlatformOneWay,
+    PlatformMove,
+    Loot    
+}

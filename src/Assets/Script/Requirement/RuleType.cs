@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum RuleType
+{
+    None,
+    Level,
+    Enemy,
+    Trap,
+    Platform,
+    Loot,
+    Challenge
+}

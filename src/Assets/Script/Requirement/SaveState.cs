@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SaveState
+{
+    Win,
+    Die,
+    GameOver
+}

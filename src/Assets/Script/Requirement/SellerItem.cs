@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum SellerItem
+{
+    SellerItemHearth,
+    SellerItemLife,
+    SellerItemPWA
+}

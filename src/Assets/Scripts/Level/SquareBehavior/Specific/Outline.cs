@@ -1,0 +1,6 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Outline : MonoBehaviour {
+    public List<Sprite> listDecoOutline;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+[Serializable]
+public class PhaseFlyData {
+	[SerializeField]
+	public List<GameObject> listFoos;
+	public bool thereIsFlyPhase = true;
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TypeRulePlatformObject : TypeRuleObject
+{
+	[ReadOnly]
+	public string element;
+
+	public string skin;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum TypeBullet
+{
+    NONE,
+    Normal,
+    Shuriken,
+    Laser,
+    Wave
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TypeEffect
+{
+    Sticky,
+    Slide,
+    Speed,
+    Wind
+}

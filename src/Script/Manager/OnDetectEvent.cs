@@ -1,0 +1,4 @@
+using UnityEngine;
+
+
+public delegate void OnDetectEvent(GameObject detector, GameObject detected = null);

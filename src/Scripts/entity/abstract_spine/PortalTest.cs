@@ -1,0 +1,7 @@
+using Spine;
+
+
+public class  PortalTest: AbstractSpineEntity<PORTAL_STATE>
+{
+     
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public abstract class Abstract_Appear_Desappear_Behavior : Abstract_Behavior {
+
+}

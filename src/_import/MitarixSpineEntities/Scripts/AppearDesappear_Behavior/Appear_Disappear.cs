@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class Appear_Disappear : Abstract_Behavior {
+}
