@@ -171,7 +171,7 @@ public class SuperBlocksManager
         foreach (RuleObject t in (RuleObject[])System.Enum.GetValues(typeof(RuleObject)))
         {
             CleanCurrentGenVarSuperBlock(t);
-            superblockToUpdate.Add(t, new List<SuperBlock>());
+            superblockToUpdate[t] = new List<SuperBlock>();
         }
     }
 
@@ -353,7 +353,7 @@ public class SuperBlocksManager
     }
 
     
-    public void SetPlaceNotValid(IntPosition position, RuleObject ruleObject, bool updateAlreadyChoosen, params RuleObject[] ruleObjectsOther)
+    public void SetPlaceNotValid(IntPosition position, RuleObject ruleObject, bool updateAlreadyChoosen = false, params RuleObject[] ruleObjectsOther)
     {
         SetPlaceNotValid(GetOrCreateSquareType(position), ruleObject, updateAlreadyChoosen, ruleObjectsOther);
         
@@ -362,7 +362,7 @@ public class SuperBlocksManager
     /// <summary>
     /// return true s'il y avai modif
     /// </summary>
-    public bool SetPlaceNotValid(SquareType sqT, RuleObject ruleObject, bool updateAlreadyChoosen, params RuleObject[] ruleObjectsOther)
+    public bool SetPlaceNotValid(SquareType sqT, RuleObject ruleObject, bool updateAlreadyChoosen = false, params RuleObject[] ruleObjectsOther)
     {
         if (sqT != null)
         {

@@ -43,4 +43,5 @@ public enum DebugLogGo
     PlatformValidType,
     PlatformSetPlaceNotValid,
     PlatformAccessibleType,
+    ClosePlatform,
 };

@@ -550,7 +550,7 @@ public class Move_Behavior1 : Abstract_Behavior {
         OnUpdateTimeBeforeNextSecondary = null;
 
         if (secondaryState != null && !secondaryState.isCurrentState) {
-            OnAskToPlaySecondary(secondaryState, true, SecondaryStateEnded);
+            OnAskToPlaySecondary(secondaryState, true, new SpineManager.OnProcessAnimationStateEvent(SecondaryStateEnded));
         }
     }
 

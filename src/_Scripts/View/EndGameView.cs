@@ -446,10 +446,10 @@ public class EndGameView : MonoBehaviour
             
             childObject = HelperGO.GetGOByNameRecursivlyFromParent("TimeCampaign", go);
             childObject = HelperGO.GetGOByNameRecursivlyFromParent("New", childObject);
-            if (unlockEvents.Contains(UnlockEvent.TimeRecordLevel))
+            if (unlockEvents.Contains(UnlockEvent.TimeRecordCampaign))
             {
                 childObject.SetActive(true);
-                unlockEvents.Remove(UnlockEvent.TimeRecordLevel);
+                unlockEvents.Remove(UnlockEvent.TimeRecordCampaign);
             }
             else
             {

@@ -3,5 +3,6 @@ using UnityEngine;
 public enum PowerAttackState
 {
     CONCENTRATION,
-    DIE
+    DIE,
+    NONE
 }

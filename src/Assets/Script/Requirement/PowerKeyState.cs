@@ -3,5 +3,6 @@ using UnityEngine;
 public enum PowerKeyState
 {
     CONCENTRATION,
-    DIE
+    DIE,
+    NONE
 }

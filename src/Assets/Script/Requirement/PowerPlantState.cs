@@ -3,5 +3,6 @@ using UnityEngine;
 public enum PowerPlantState
 {
     CONCENTRATION,
-    DIE
+    DIE,
+    NONE
 }

@@ -8,5 +8,8 @@ public enum RuleObject
     PlatformSolid,
     PlatformOneWay,
     PlatformMove,
-    Loot    
+    Loot,
+    None,
+    PlatformAccessibility = PlatformOneWay,
+    PlatformOneWayAccessibility = PlatformOneWay
 }

@@ -4,5 +4,6 @@ public enum SaveState
 {
     Win,
     Die,
-    GameOver
+    GameOver,
+    Continue
 }

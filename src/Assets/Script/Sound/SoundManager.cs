@@ -216,7 +216,7 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    public void StartFadeIn(float speedFade)
+    public void StartFadeIn(float speedFade = 10f)
     {
         this.speedFade = speedFade;
         FadeInEvent = null;

@@ -2,13 +2,6 @@ using UnityEngine;
 
 
 
-public enum LoadingEvent{
-  NoDisplay,
-  FullDisplay
-}
-
-public delegate void OnLoadingEvent(LoadingEvent cmd, params object[] args);
-
 public class Loading : MonoBehaviour {
   public Animator loadindAnimator;
 

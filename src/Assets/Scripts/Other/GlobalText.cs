@@ -194,42 +194,42 @@ public class GlobalText
     public static Dictionary<LevelMenuState, List<string>> dicoTextPopUpFrench
         = new Dictionary<LevelMenuState, List<string>>()
         {
-             { LevelMenuState.PopUp_Difficulty,new List<string>
+             { LevelMenuState.PopUpChooseDifficulty,new List<string>
                  {
                      "Choissisez la diffulté :\n Normale = 3 vies, avec checkpoints\nDifficile = 1 vie, sans checkpoint",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_DIFFICULTY_NORMAL,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_DIFFICULTY_HARDCORE
                  }
              },
-             { LevelMenuState.PopUp_ContinueCampaign,new List<string>
+             { LevelMenuState.PopUpLaunchCampaign,new List<string>
                  {
                      "Continuer la campagne en cours, ou en démarrer une nouvelle ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_CONTINUE,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_NEW
                  }
              },
-             { LevelMenuState.PopUp_QuitCampaign,new List<string>
+             { LevelMenuState.PopUpQuitCampaign,new List<string>
                  {
                      "Voulez-vous quitter la campagne ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             { LevelMenuState.PopUp_Tutoriel,new List<string>
+             { LevelMenuState.PopUpLaunchTutorial,new List<string>
                  {
                      "Voulez vous jouer le niveau Tutoriel ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_PLAY,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_SKIP
                  }
              },
-             { LevelMenuState.PopUp_DeleteCampaign,new List<string>
+             { LevelMenuState.PopUpEraseCampaign,new List<string>
                  {
                      "Voulez-vous supprimer la campagne en cours ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             { LevelMenuState.PopUp_BackMainMenu,new List<string>
+             { LevelMenuState.PopUpQuiteLevelMenu,new List<string>
                  {
                      "Voulez-vous quitter le menu ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
@@ -240,42 +240,42 @@ public class GlobalText
     public static Dictionary<LevelMenuState, List<string>> dicoTextPopUpEnglish
         = new Dictionary<LevelMenuState, List<string>>()
         {
-             { LevelMenuState.PopUp_Difficulty,new List<string>
+             { LevelMenuState.PopUpChooseDifficulty,new List<string>
                  {
                      "Select difficulty:\nNormal = 3 lives, with checkpoints\nHardcore = 1 life, no checkpoints",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_DIFFICULTY_NORMAL,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_DIFFICULTY_HARDCORE
                  }
              },
-             { LevelMenuState.PopUp_ContinueCampaign,new List<string>
+             { LevelMenuState.PopUpLaunchCampaign,new List<string>
                  {
                      "Resume current campaign or start a new one?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_CONTINUE,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_NEW
                  }
              },
-             { LevelMenuState.PopUp_QuitCampaign,new List<string>
+             { LevelMenuState.PopUpQuitCampaign,new List<string>
                  {
                      "Quit campaign?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             { LevelMenuState.PopUp_Tutoriel,new List<string>
+             { LevelMenuState.PopUpLaunchTutorial,new List<string>
                  {
                      "Play tutorial stage?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_PLAY,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_SKIP
                  }
              },
-             { LevelMenuState.PopUp_DeleteCampaign,new List<string>
+             { LevelMenuState.PopUpEraseCampaign,new List<string>
                  {
                      "Delete current campaign?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             { LevelMenuState.PopUp_BackMainMenu,new List<string>
+             { LevelMenuState.PopUpQuiteLevelMenu,new List<string>
                  {
                      "Quit to main menu?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
@@ -425,14 +425,14 @@ public class GlobalText
     public static Dictionary<UIButtonEvent, List<string>> dicoText_PauseGame_PopUpFrench
         = new Dictionary<UIButtonEvent, List<string>>()
         {
-             { UIButtonEvent.RETRY,new List<string>
+             { UIButtonEvent.Retry,new List<string>
                  {
                      "Voulez-vous recommencer le niveau, vous perdrez une vie ?",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      FRENCH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             {UIButtonEvent.MAINMENU,new List<string>
+             {UIButtonEvent.MainMenu,new List<string>
                  {
                      "Voulez-vous quitter la partie ?\nLes données non sauvegardées seront perdues.\n(Game Over).",
                      FRENCH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
@@ -444,14 +444,14 @@ public class GlobalText
     public static Dictionary<UIButtonEvent, List<string>> dicoText_PauseGame_PopUpEnglish
         = new Dictionary<UIButtonEvent, List<string>>()
         {
-             { UIButtonEvent.RETRY,new List<string>
+             { UIButtonEvent.Retry,new List<string>
                  {
                      "Restart stage and lose a life?",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_VALIDATE,
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_CANCEL
                  }
              },
-             {UIButtonEvent.MAINMENU,new List<string>
+             {UIButtonEvent.MainMenu,new List<string>
                  {
                      "Quit game?\nAll unsaved progress will be lost.\n(Game Over)",
                      ENGLISH_LANGUAGE_GLOBALE_TEXT_VALIDATE,

@@ -30,7 +30,10 @@ public class SpineEntity : MonoBehaviour {
 		DISAPPEAR,
 		APPEAR,
 		DYING,
-		REMOVE
+		REMOVE,
+		IDLE_LOW,
+		ONEWAYOPEN,
+		ONEWAYCLOSE
 	    
 	}
 
@@ -679,10 +682,10 @@ public class SpineEntity : MonoBehaviour {
 		if ((args != null) && (args.Length > 0)) {
 			if (args [0] is string) {
 				string animName = (string)args [0];
-				spineManager.SetAnimationState (animName);
+				spineManager.SetAnimationState (animName, false);
 			}else if (args [0] is List<string>) {
 				List<string> animsNames = (List<string>)args [0];
-				spineManager.SetAnimationState (animsNames);
+				spineManager.SetAnimationState (animsNames, true);
 			}
 		} else {
 			Debug.LogError ("StateAskToLaunchAnim - No Argument !");

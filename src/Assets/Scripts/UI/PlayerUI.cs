@@ -347,7 +347,7 @@ public class PlayerUI : MonoBehaviour
     }
     public void EnablePowerUpSlot(int indexSlot, TypePowerUp powerUpType)
     {
-        if (uiSlotsPowerUp.ContainsKey(indexSlot) && powerUpType != TypePowerUp.None)
+        if (uiSlotsPowerUp.ContainsKey(indexSlot) && powerUpType != TypePowerUp.NONE)
         {
             GameObject SlotPowerUp = HelperGO.GetGOByNameRecursivlyFromParent(POWER_UP_SLOT_POWERUP, uiSlotsPowerUp[indexSlot]);
             SlotPowerUp.SetActive(true);

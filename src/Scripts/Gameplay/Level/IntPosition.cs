@@ -127,7 +127,7 @@ public class IntPosition
         return (this.xPosition + pos.x) + "_" + (this.yPosition + pos.y);
     }
 
-    public string GetKeyWithAdd(int xAddPosition, int yAddPosition)
+    public string GetKeyWithAdd(int xAddPosition, int yAddPosition = 0)
     {
         return (this.xPosition + xAddPosition) + "_" + (this.yPosition + yAddPosition);
     }

@@ -82,6 +82,8 @@ public class SpineManager : MonoBehaviour {
 
     public enum SkinType { NONE, ATTACK }
 
+    public enum TRACK_LAYER { TRACK_LAYER_6 = 6 }
+
     public bool isAutoCollider_Attack = true;
     public Color colorSkeleton = Color.white;
 

@@ -23,6 +23,8 @@ public enum BodyState
     HIT_CROUCH,
     HIT_GLIDE,
     HIT_GLIDE_UNDER,
+    RUN_HIT,
+    HIT_WALK,
 
     POWERJUMP,
     POWERATTACK,

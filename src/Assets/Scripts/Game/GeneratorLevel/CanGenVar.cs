@@ -96,7 +96,7 @@ public class CanGenVar
 	[Range(0, 100)]
 	public float ContinueCenterRightAccessibility;
 
-	public CanGenVar() { }
+	public CanGenVar() { DefaultValueAttribute.SetDefaultValues(this); }
 
 	public void ValidateCanGenDependency()
 	{

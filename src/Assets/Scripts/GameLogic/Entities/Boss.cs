@@ -263,7 +263,7 @@ public class Boss : Enemy {
     public void InitIntroAnimation()
     {
         GetSpineManagerComponent().SetAnimationState("intro", false, EndIntroAnimation);
-        GetSpineManagerComponent().AddAnimationState("idle");
+        GetSpineManagerComponent().AddAnimationState("idle", true);
         if (introSpine != null)
         {
             SpineManager.SetAnimation(introSpine, "intro", false, null, EndShake);
@@ -358,7 +358,7 @@ public class Boss : Enemy {
                 Create_Foo createBehaviror = GetBehaviorByState<Create_Foo>(Enemy.STATE.CREATE_FOO);
                 if (createBehaviror != null)
                 {
-                    createBehaviror.SetPowerKeyProperties(powerKeyPrefab);
+                    createBehaviror.SetPowerKeyProperties(powerKeyPrefab, 1);
                     currentPowerJumpKeyGenerated--;
                     AddPowerKeyGeneratedToTotal();
 

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class SetSquareType
+public class SetSquareType : AbstractSet
 {
     public string id = string.Empty;
     public RulePlatformFloor rulePlatform;
@@ -31,8 +31,6 @@ public class SetSquareType
 
     public string keyToReach;
     public string keyToReachChelou;
-
-    public List<string> keyLocked = new List<string>();
 
     public IntPosition notFound = null;
     public bool notNeedAccess;
@@ -88,30 +86,6 @@ public class SetSquareType
             && !squareDecoTypeSetDico.ContainsKey(squareType.position.keyPosition))
         {
             squareDecoTypeSetDico.Add(squareType.position.keyPosition, squareType);
-        }
-    }
-
-    public void AddKeysToLock(List<string> newKeysLocked)
-    {
-        foreach (string key in newKeysLocked)
-        {
-            AddKeyToLock(key);
-        }
-    }
-
-    public void AddKeyToLock(string newKeyLocked)
-    {
-        if (!keyLocked.Contains(newKeyLocked))
-        {
-            keyLocked.Add(newKeyLocked);
-        }
-    }
-
-    public void RemoveKeyLocked(string key)
-    {
-        if (keyLocked.Contains(key))
-        {
-            keyLocked.Remove(key);
         }
     }
 

@@ -765,12 +765,12 @@ public class PlatformsGenerator
                     bool accessFoundR = false;
                     if (atRight)
                     {
-                        nonAccessHeightR = rule.GetHeightNotAccessibleRightAndLeft(secondOneWayR, true, out isInListRightLeft, out right);
+                        nonAccessHeightR = rule.GetHeightNotAccessibleRightAndLeft(secondOneWayR, true, ref isInListRightLeft, ref right);
                     }
                     int nonAccessHeightL = -1;
                     if (atLeft)
                     {
-                        nonAccessHeightL = rule.GetHeightNotAccessibleRightAndLeft(secondOneWayL, false, out isInListRightLeft, out left);
+                        nonAccessHeightL = rule.GetHeightNotAccessibleRightAndLeft(secondOneWayL, false, ref isInListRightLeft, ref left);
                     }
 
                     bool isRight = false;
@@ -881,7 +881,7 @@ public class PlatformsGenerator
         {
             bool leftAccess = false;
             bool rightAccess = false;
-            if (item.rulePlatform.TestSideSquareSetAccessibility(item, out leftAccess, out rightAccess))
+            if (item.rulePlatform.TestSideSquareSetAccessibility(item, ref leftAccess, ref rightAccess))
             {
                 bool sideToReach = false;
                 if (leftAccess && rightAccess)

@@ -32,7 +32,7 @@ public class Enemy : SpineEntity
 	[Header("Platform Gen Properties")]
 	bool havePowerJumpEnemy = false;
 
-	public RuleObject needRuleObject = null;
+	public RuleObject needRuleObject = RuleObject.Empty;
 
 	[Header("Detector Properties")]
 	public List<GameObject> detectors;
@@ -340,7 +340,7 @@ public class Enemy : SpineEntity
 				return true;
 			}else{
 				if(launchAnimHurt && dicoBehaviorComponent.ContainsKey(SpineEntity.STATE.HURT)){
-					spineManager.SetParalleleAnimation(SpineManager.TRACK_LAYER.TRACK_LAYER_6,SpineEntity.STATE.HURT.ToString().ToLower(),false);
+					spineManager.SetParalleleAnimation((int)SpineManager.TRACK_LAYER.TRACK_LAYER_6,SpineEntity.STATE.HURT.ToString().ToLower(),false);
 				}
 			}
 

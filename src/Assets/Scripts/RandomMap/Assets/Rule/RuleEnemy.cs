@@ -10,7 +10,7 @@ public class RuleEnemy : Rule
         PowerPlant,
     }
 
-    public const Rule.RuleType ruleType = RuleType.Enemy;
+    public const RuleType ruleType = RuleType.Enemy;
 
     ///////////////////
     [RangeCustom(0, 10000)]
@@ -76,7 +76,7 @@ public class RuleEnemy : Rule
     private void LoadEnemySpecificObject()
     {
         this.enemySpecifObject = new Dictionary<EnemyObject, List<GameObject>>();
-        string path = "Type/" + Rule.RuleType.Enemy.ToString() + "/";
+        string path = "Type/" + RuleType.Enemy.ToString() + "/";
         path += "Specific/";
 
         string path_Prefab = string.Empty;
@@ -99,7 +99,7 @@ public class RuleEnemy : Rule
     private void LoadPrefabEnemy()
     {
         this.dicoEnemyPrefab = new Dictionary<string, GameObject>();
-        string path = "Type/" + Rule.RuleType.Enemy.ToString() + "/";
+        string path = "Type/" + RuleType.Enemy.ToString() + "/";
         string path_Prefab = string.Empty;
         foreach (TypeRuleObject m in this.listEnemies)
         {
@@ -191,7 +191,7 @@ public class RuleEnemy : Rule
         }
 
         //Répartition en palier
-        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - REPARTITION DES TYPES DANS PALIER]>>>>>>>", Logger.TypeLog.NORMAL);
+        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - REPARTITION DES TYPES DANS PALIER]>>>>>>>", TypeLog.NORMAL);
 
         if (nbrPalier > level.endGeneratedFloor)
         {
@@ -218,7 +218,7 @@ public class RuleEnemy : Rule
             dicoByPalier[indexPalier].Add(enemyName);
         }
 
-        if (Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "RESULTAT CALCULE PALIER : ", Logger.TypeLog.NORMAL))
+        if (Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "RESULTAT CALCULE PALIER : ", TypeLog.NORMAL))
         {
             string log = string.Empty;
             foreach (int indexPalier in dicoByPalier.Keys)
@@ -228,7 +228,7 @@ public class RuleEnemy : Rule
                     log += "Palier  : " + indexPalier + " ennemi : " + dicoByPalier[indexPalier][i] + " de diff : " + dicoTypeEnemiWithDiff[dicoByPalier[indexPalier][i]] + "\n";
                 }
             }
-            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, log, Logger.TypeLog.NORMAL);
+            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, log, TypeLog.NORMAL);
         }
 
         this.dicoByPalier = dicoByPalier;
@@ -252,7 +252,7 @@ public class RuleEnemy : Rule
             doubleDicoPercentByTypeByFloor = this.CalculateWeightByDefault(level, ref totalWeightByFloor);
         }
 
-        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - CALCULE DES % DE CHAQUE DE TYPE DANS CHAQUE FLOOR]>>>>>>>", Logger.TypeLog.NORMAL);
+        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - CALCULE DES % DE CHAQUE DE TYPE DANS CHAQUE FLOOR]>>>>>>>", TypeLog.NORMAL);
 
 
 
@@ -261,13 +261,13 @@ public class RuleEnemy : Rule
         {
             doubleDicoPercentByTypeByFloorPourcent.Add(index, new Dictionary<string, float>());
 
-            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "/////// ---- FLOOR : " + index + " ---- /////// : ", Logger.TypeLog.NORMAL);
+            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "/////// ---- FLOOR : " + index + " ---- /////// : ", TypeLog.NORMAL);
             foreach (string enemyType in doubleDicoPercentByTypeByFloor[index].Keys)
             {
                 float pourcent = (doubleDicoPercentByTypeByFloor[index][enemyType] * 100) / totalWeightByFloor[index];
                 doubleDicoPercentByTypeByFloorPourcent[index].Add(enemyType, pourcent);
 
-                Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, this.dicoTypeEnemiWithDiff[enemyType] + " Type ennemy  : " + enemyType + " de pourcent : " + pourcent, Logger.TypeLog.NORMAL);
+                Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, this.dicoTypeEnemiWithDiff[enemyType] + " Type ennemy  : " + enemyType + " de pourcent : " + pourcent, TypeLog.NORMAL);
             }
         }
 
@@ -304,14 +304,14 @@ public class RuleEnemy : Rule
     {
         int nbrFloor = level.endGeneratedFloor;
 
-        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - CALCULE DES POIDS]>>>>>>>", Logger.TypeLog.NORMAL);
+        Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - CALCULE DES POIDS]>>>>>>>", TypeLog.NORMAL);
         Dictionary<string, AffineType> dicoEnemyAffineType = new Dictionary<string, AffineType>();
 
         float midDiff = ((maxDiff - minDiff) / 2) + minDiff;
 
         foreach (string emenyType in this.dicoTypeEnemiWithDiff.Keys)
         {
-            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "" + emenyType + " " + this.dicoTypeEnemiWithDiff[emenyType], Logger.TypeLog.NORMAL);
+            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "" + emenyType + " " + this.dicoTypeEnemiWithDiff[emenyType], TypeLog.NORMAL);
             AffineType af = new AffineType(midDiff, minDiff, this.dicoTypeEnemiWithDiff[emenyType], maxDiff);
             dicoEnemyAffineType.Add(emenyType, af);
         }
@@ -329,7 +329,7 @@ public class RuleEnemy : Rule
                 int indexPalier = (int)((index - 1) / nbrByPalier);
                 indexPalier = indexPalier >= nbrPalier ? indexPalier - 1 : indexPalier;
 
-                Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "/////// ---- FLOOR : " + index + " ---- /////// : " + indexPalier, Logger.TypeLog.NORMAL);
+                Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "/////// ---- FLOOR : " + index + " ---- /////// : " + indexPalier, TypeLog.NORMAL);
 
                 totalWeightByFloor.Add(index, 0f);
                 for (int i = 0; i <= indexPalier; i++)
@@ -342,7 +342,7 @@ public class RuleEnemy : Rule
                             doubleDicoWeightByTypeByFloor[index].Add(enemyType, weightEnemy);
                             totalWeightByFloor[index] += weightEnemy;
 
-                            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, currentDiff + " Type ennemy  : " + enemyType + " de poid : " + weightEnemy, Logger.TypeLog.NORMAL);
+                            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, currentDiff + " Type ennemy  : " + enemyType + " de poid : " + weightEnemy, TypeLog.NORMAL);
                         }
                     }
                     else
@@ -358,7 +358,7 @@ public class RuleEnemy : Rule
 
     private void GenerateEnemyByFloor(Level level, Dictionary<int, Dictionary<string, float>> doubleDicoPercentByTypeByFloor)
     {
-        bool log = Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - RANDOM EN FONCTION DES POURCENT DE CHAQUE ENNEMI]>>>>>>>", Logger.TypeLog.NORMAL);
+        bool log = Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, "<<<<<<<[REPARTITION ENNEMY - RANDOM EN FONCTION DES POURCENT DE CHAQUE ENNEMI]>>>>>>>", TypeLog.NORMAL);
 
         string logTotal = string.Empty;
         Dictionary<int, Dictionary<string, int>> enemiesByFloor = new Dictionary<int, Dictionary<string, int>>();
@@ -455,7 +455,7 @@ public class RuleEnemy : Rule
             logTotal += " Totale diff Level : " + totalDiffLevel + " difficulté original : " + totalDiffLevelOri + " \n";
             logTotal = "RESULTAT => [REPARTITION ENNEMY - RANDOM EN FONCTION DES POURCENT DE CHAQUE ENNEMI] : \n" + logTotal;
 
-            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, logTotal, Logger.TypeLog.NORMAL);
+            Logger.DebugLogGeneration(PhaseGeneration.CalculateData_EnemyData, logTotal, TypeLog.NORMAL);
         }
 
         // FORCE LES DERNIERS BLOCKS A AVOIR DES ENEMIS / BY LD

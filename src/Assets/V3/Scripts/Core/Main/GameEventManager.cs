@@ -136,7 +136,7 @@ public class GameEventManager
         }
 
         PlayerManager playerManager = GetPlayerManager(isPlayerOne);
-        playerManager.CmdPlayerUpdateIndicators(type, false);
+        playerManager.CmdPlayerUpdateIndicators(type, false, Vector3.zero);
     }
 
     void RemoveAllIndicatorAvailable(bool isPlayerOne)
@@ -943,8 +943,8 @@ public class GameEventManager
 
     void OpenDoor(GameObject door, bool isOpen = false, bool processColliderDoor = false)
     {
-        SpineManager.SetAnimation(door, (isOpen) ? "appear" : "disappear");
-        SpineManager.AddAnimation(door, (isOpen) ? "idle_open" : "idle_close");
+        SpineManager.SetAnimation(door, (isOpen) ? "appear" : "disappear", false);
+        SpineManager.AddAnimation(door, (isOpen) ? "idle_open" : "idle_close", true);
         AudioSourceContainer audioSourceContainer = door.GetComponentInChildren<AudioSourceContainer>(true);
         audioSourceContainer.PlayAudioSource((isOpen) ? "opening" : "closing", true);
 

@@ -468,7 +468,7 @@ public class EnemiesGenerator
             move.CreateTrajectory(posList, null, true);
     }
 
-    public bool GetPosition(ref IntPosition pos, IntPosition nextKey, SquareType sqt)
+    public bool GetPosition(ref IntPosition pos, IntPosition nextKey, SquareType sqt = null)
     {
         if (sqt != null)
         {

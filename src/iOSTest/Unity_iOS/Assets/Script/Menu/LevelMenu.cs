@@ -415,7 +415,7 @@ public class LevelMenu : MonoBehaviour
         UpdateModeUI(true);
 
         // campaign save
-        if (currentGlobalData.campaign.difficultyMode == DifficultyMode.None)
+        if (currentGlobalData.campaign.difficultyMode == DifficultyMode.NONE)
         {
             SetTextResumeEmptyCampaign();
         }
@@ -690,7 +690,7 @@ public class LevelMenu : MonoBehaviour
     {
         SetSelectButtonModeFree(false);
 
-        if ( currentGlobalData.campaign.difficultyMode != DifficultyMode.None )
+        if ( currentGlobalData.campaign.difficultyMode != DifficultyMode.NONE )
         {
             SetCurrentMenuState(LevelMenuState.PopUpLaunchCampaign);
         }
@@ -707,7 +707,7 @@ public class LevelMenu : MonoBehaviour
         EnablePopUp(false);
 
         // create campagn
-        currentGlobalData.CreateNewCampaign( isNormalDiffculty ? DifficultyMode.Normal : DifficultyMode.Hard ) ;
+        currentGlobalData.CreateNewCampaign( isNormalDiffculty ? DifficultyMode.NORMAL : DifficultyMode.HARDCORE ) ;
 
         // save campagn
         globalManager.Save();

@@ -344,7 +344,7 @@ public class ChallengesGenerator {
     
     private void ProcessRepartitionTypeSecretSquare(ref Dictionary<int, Dictionary<TypeSecretSquare, int>> dicoSecretByFloor, int nbrSecretType, TypeSecretSquare typeSecretSquare) {
         if (nbrSecretType > 0) {
-            var repartPowerAttack = RandomToolUtil.GenerateRepartitionPWInt(nbrSecretType, level.endGeneratedFloor, 1);
+            var repartPowerAttack = RandomToolUtil.GenerateRepartitionPWInt(nbrSecretType, level.endGeneratedFloor, 1, nbrSecretType / level.endGeneratedFloor);
             foreach (int floor in repartPowerAttack.Keys) {
                 if (!dicoSecretByFloor.ContainsKey(floor)) {
                     dicoSecretByFloor.Add(floor, new Dictionary<TypeSecretSquare, int>());

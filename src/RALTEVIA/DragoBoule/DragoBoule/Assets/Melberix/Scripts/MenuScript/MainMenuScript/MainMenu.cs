@@ -921,7 +921,7 @@ public class MainMenu : MonoBehaviour
         string textMainMenuCampaign = "- - -";
         if (globalSaveData != null)
         {
-            if(globalSaveData.campaign.difficultyMode == Difficulty.None)
+            if(globalSaveData.campaign.difficultyMode == DifficultyMode.NONE)
             {
                 textMainMenuCampaign = GlobalText.GetTextTimeSaveMainMenu() + "- - -" + "\n";
                 textMainMenuCampaign += GlobalText.GetTextDifficultyTitle() + "- - -" + "\n";

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TypeSecretSquare
+{
+    SecretSquare,
+    SecretPlant,
+    SecretAttack,
+    BreakableObject
+}

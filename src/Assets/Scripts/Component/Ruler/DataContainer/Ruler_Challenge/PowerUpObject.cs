@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class PowerUpObject
+{
+    public TypePowerUp type;
+    public int number;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TypeTrap
+{
+    Wind,
+    Pike,
+    Poison
+}

@@ -1,0 +1,14 @@
+// Stand-in for InControl's InputControlType: the names of a controller's buttons, sticks and triggers.
+namespace InControl
+{
+    public enum InputControlType
+    {
+        None,
+        LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight, LeftStickButton,
+        RightStickUp, RightStickDown, RightStickLeft, RightStickRight, RightStickButton,
+        DPadUp, DPadDown, DPadLeft, DPadRight,
+        LeftTrigger, RightTrigger, LeftBumper, RightBumper,
+        Action1, Action2, Action3, Action4,
+        Back, Start, Select, Menu, Options, Command
+    }
+}

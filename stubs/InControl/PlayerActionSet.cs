@@ -1,0 +1,81 @@
+// Stand-in for InControl's PlayerActionSet: a player's actions, updated once a frame from their bindings and set values.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using UnityEngine;
+
+namespace InControl
+{
+    public abstract class PlayerActionSet
+    {
+        private List<PlayerAction> actions = new List<PlayerAction>();
+        private List<PlayerOneAxisAction> oneAxisActions = new List<PlayerOneAxisAction>();
+        private List<PlayerTwoAxisAction> twoAxisActions = new List<PlayerTwoAxisAction>();
+        private int lastFrame = -1;
+
+        protected PlayerActionSet()
+        {
+            Enabled = true;
+        }
+
+        // The device the device bindings read; null reads InputManager.ActiveDevice.
+        public InputDevice Device { get; set; }
+        public bool Enabled { get; set; }
+
+        public InputDevice ActiveDevice { get { return Device ?? InputManager.ActiveDevice; } }
+
+        public ReadOnlyCollection<PlayerAction> Actions { get { return actions.AsReadOnly(); } }
+
+        protected PlayerAction CreatePlayerAction(string name)
+        {
+            return new PlayerAction(name, this);
+        }
+
+        protected PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negativeAction, PlayerAction positiveAction)
+        {
+            PlayerOneAxisAction action = new PlayerOneAxisAction(this, negativeAction, positiveAction);
+            oneAxisActions.Add(action);
+            return action;
+        }
+
+        protected PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction negativeXAction, PlayerAction positiveXAction, PlayerAction negativeYAction, PlayerAction positiveYAction)
+        {
+            PlayerTwoAxisAction action = new PlayerTwoAxisAction(this, negativeXAction, positiveXAction, negativeYAction, positiveYAction);
+            twoAxisActions.Add(action);
+            return action;
+        }
+
+        internal void AddPlayerAction(PlayerAction action)
+        {
+            actions.Add(action);
+        }
+
+        public PlayerAction GetPlayerActionByName(string name)
+        {
+            return actions.Find(a => a.Name == name);
+        }
+
+        // Every action back to its default bindings.
+        public void Reset()
+        {
+            foreach (PlayerAction action in actions)
+                action.ResetBindings();
+        }
+
+        internal void Refresh()
+        {
+            int frame = Time.frameCount;
+            if (frame == lastFrame)
+                return;
+            lastFrame = frame;
+
+            InputDevice device = ActiveDevice;
+            foreach (PlayerAction action in actions)
+                action.Commit(Enabled ? action.ReadValue(device) : 0f);
+            foreach (PlayerOneAxisAction axis in oneAxisActions)
+                axis.Commit(axis.positiveAction.CommittedValue - axis.negativeAction.CommittedValue);
+            foreach (PlayerTwoAxisAction axis in twoAxisActions)
+                axis.Commit(axis.positiveXAction.CommittedValue - axis.negativeXAction.CommittedValue,
+                    axis.positiveYAction.CommittedValue - axis.negativeYAction.CommittedValue);
+        }
+    }
+}

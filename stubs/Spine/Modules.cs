@@ -1,0 +1,28 @@
+// Stand-in for spine-unity's Spine.Unity.Modules (SkeletonGhost, SkeletonPartsRenderer, SkeletonUtilitySubmeshRenderer): plain components, no rendering.
+using UnityEngine;
+
+namespace Spine.Unity.Modules
+{
+    public class SkeletonGhost : MonoBehaviour
+    {
+        public float fadeSpeed = 10;
+    }
+
+    public class SkeletonPartsRenderer : MonoBehaviour
+    {
+    }
+
+    public class SkeletonUtilitySubmeshRenderer : MonoBehaviour
+    {
+        public MeshRenderer parentRenderer;
+        public Mesh mesh;
+        public Material material;
+
+        public void SetMesh(MeshRenderer parentRenderer, Mesh mesh, Material mat)
+        {
+            this.parentRenderer = parentRenderer;
+            this.mesh = mesh;
+            material = mat;
+        }
+    }
+}

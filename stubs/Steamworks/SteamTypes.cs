@@ -1,0 +1,55 @@
+// Stand-in for Steamworks.NET's id and result types: AppId_t, CGameID, EResult.
+namespace Steamworks
+{
+    public struct AppId_t
+    {
+        public uint m_AppId;
+
+        public AppId_t(uint value)
+        {
+            m_AppId = value;
+        }
+
+        public static explicit operator uint(AppId_t that)
+        {
+            return that.m_AppId;
+        }
+
+        public override string ToString()
+        {
+            return m_AppId.ToString();
+        }
+    }
+
+    public struct CGameID
+    {
+        public ulong m_GameID;
+
+        public CGameID(AppId_t appId)
+        {
+            m_GameID = appId.m_AppId;
+        }
+
+        public CGameID(ulong gameId)
+        {
+            m_GameID = gameId;
+        }
+
+        public static explicit operator ulong(CGameID that)
+        {
+            return that.m_GameID;
+        }
+
+        public override string ToString()
+        {
+            return m_GameID.ToString();
+        }
+    }
+
+    public enum EResult
+    {
+        k_EResultOK = 1,
+        k_EResultFail = 2,
+        k_EResultInvalidParam = 8
+    }
+}

@@ -1,0 +1,97 @@
+// Stands in for Unity's Camera and Screen: plain values, with the viewport/screen/world conversions worked out from the camera's position, size and aspect (no rotation).
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        private float aspectValue = -1f;
+
+        // A 2D project makes its cameras orthographic.
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
+        public Rect pixelRect
+        {
+            get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
+        }
+
+        public int pixelWidth { get { return (int)pixelRect.width; } }
+        public int pixelHeight { get { return (int)pixelRect.height; } }
+
+        // Width over height of the camera's part of the screen, unless set.
+        public float aspect
+        {
+            get { return aspectValue > 0f ? aspectValue : pixelRect.width / pixelRect.height; }
+            set { aspectValue = value; }
+        }
+
+        public void ResetAspect() { aspectValue = -1f; }
+
+        public static Camera main
+        {
+            get
+            {
+                GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
+                return go != null ? go.GetComponent<Camera>() : null;
+            }
+        }
+
+        // Half the visible height at distance z in front of the camera.
+        private float HalfHeight(float z)
+        {
+            return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            Vector3 origin = transform.position;
+            float halfHeight = HalfHeight(position.z);
+            return new Vector3(origin.x + (position.x - 0.5f) * 2f * halfHeight * aspect,
+                origin.y + (position.y - 0.5f) * 2f * halfHeight,
+                origin.z + position.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 origin = transform.position;
+            float z = position.z - origin.z;
+            float halfHeight = HalfHeight(z);
+            return new Vector3((position.x - origin.x) / (2f * halfHeight * aspect) + 0.5f,
+                (position.y - origin.y) / (2f * halfHeight) + 0.5f,
+                z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Rect pixels = pixelRect;
+            return ViewportToWorldPoint(new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z));
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Rect pixels = pixelRect;
+            Vector3 viewport = WorldToViewportPoint(position);
+            return new Vector3(pixels.x + viewport.x * pixels.width, pixels.y + viewport.y * pixels.height, viewport.z);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+}

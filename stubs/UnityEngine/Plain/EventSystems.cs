@@ -1,0 +1,207 @@
+// Stands in for UnityEngine.EventSystems (UIBehaviour, EventSystem, event data, EventTrigger, handler interfaces, ExecuteEvents, input modules): selection and the events sent to handlers are real; no pointer or device input.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+
+    public class BaseEventData
+    {
+        private readonly EventSystem eventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+
+        public bool used { get; private set; }
+        public void Use() { used = true; }
+        public void Reset() { used = false; }
+
+        public GameObject selectedObject
+        {
+            get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
+            set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public int clickCount { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
+        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(d as PointerEventData);
+
+        // Calls the function on every active and enabled component of the object that handles T.
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            if (target == null) return false;
+            bool handled = false;
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (!(c is T) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
+                functor((T)(object)c, eventData);
+                handled = true;
+            }
+            return handled;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> systems = new List<EventSystem>();
+        private GameObject selected;
+
+        public static EventSystem current
+        {
+            get
+            {
+                systems.RemoveAll(s => s == null);
+                return systems.Count > 0 ? systems[0] : null;
+            }
+            set
+            {
+                int index = systems.IndexOf(value);
+                if (index > 0) { systems.RemoveAt(index); systems.Insert(0, value); }
+            }
+        }
+
+        public GameObject firstSelectedGameObject;
+        public bool sendNavigationEvents = true;
+
+        public GameObject currentSelectedGameObject { get { return selected; } }
+        public bool alreadySelecting { get; private set; }
+        public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            SetSelectedGameObject(selected, new BaseEventData(this));
+        }
+
+        // Deselect goes to the old object's handlers, then select to the new one's.
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (alreadySelecting)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+            alreadySelecting = true;
+            if (selected != this.selected)
+            {
+                ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.deselectHandler);
+                this.selected = selected;
+                ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
+            }
+            alreadySelecting = false;
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (!systems.Contains(this)) systems.Add(this);
+        }
+
+        protected override void OnDisable()
+        {
+            systems.Remove(this);
+            base.OnDisable();
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            if (selected == null && firstSelectedGameObject != null) SetSelectedGameObject(firstSelectedGameObject);
+        }
+
+        internal static void ResetPlain() { systems.Clear(); }
+    }
+
+    public enum EventTriggerType
+    {
+        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6,
+        Scroll = 7, UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12,
+        BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
+    }
+
+    public class EventTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler, ISubmitHandler, ICancelHandler, IPointerClickHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        private List<Entry> entries;
+
+        public List<Entry> triggers
+        {
+            get { return entries ?? (entries = new List<Entry>()); }
+            set { entries = value; }
+        }
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers.ToArray())
+                if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
+        }
+
+        public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
+        public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
+        public virtual void OnSubmit(BaseEventData eventData) { Execute(EventTriggerType.Submit, eventData); }
+        public virtual void OnCancel(BaseEventData eventData) { Execute(EventTriggerType.Cancel, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
+
+        public virtual void Process() { }
+        public virtual bool IsModuleSupported() { return true; }
+        public virtual bool ShouldActivateModule() { return enabled && gameObject.activeInHierarchy; }
+        public virtual void ActivateModule() { }
+        public virtual void DeactivateModule() { }
+        public virtual void UpdateModule() { }
+    }
+
+    public class StandaloneInputModule : BaseInputModule
+    {
+        public string horizontalAxis = "Horizontal";
+        public string verticalAxis = "Vertical";
+        public string submitButton = "Submit";
+        public string cancelButton = "Cancel";
+
+        public override void Process() { }
+    }
+}
