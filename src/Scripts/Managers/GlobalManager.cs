@@ -318,7 +318,7 @@ public class GlobalManager : Singleton<GlobalManager> {
 		collection.SetLevelUnlock(levelData.levelName);
 		
 		//record du niveau
-		int time = (int)currentTime;
+		int time = Mathf.RoundToInt(currentTime);
 		if(levelData.minTime == 0 || time < levelData.minTime)
 		{
 			levelData.previousMinTime = levelData.minTime;
