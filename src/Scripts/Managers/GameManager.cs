@@ -470,6 +470,7 @@ public class GameManager : MonoBehaviour {
 			gameEventManager.IsFindedAllBonusObject(),
 			ref levelNameEndAPlayed);
 		playerManager.playersGlobalData.SaveGlobalData(SaveState.Win);
+		globalManager.ProcessSteamSucces(playerManager.playerData, player2Manager != null ? player2Manager.playerData : null);
 		currentGameState = GAME_STATE.END_MENU;
 		
 		gameEventManager.ProcessGameEvent(GameEvent.LaunchEndScreen, unlockEvents, levelNameEndAPlayed);

@@ -383,6 +383,30 @@ public class GlobalManager : Singleton<GlobalManager> {
 	{
 		steamGlobalManager.CheckSteamSuccess(saveData);
 	}
+	
+	// fin de niveau gagné : les compteurs des joueurs vont aux stats et succès Steam
+	public void ProcessSteamSucces(PlayerData player1, PlayerData player2)
+	{
+		SuccessData successData = new SuccessData();
+		foreach(PlayerData playerData in new PlayerData[] { player1, player2 })
+		{
+			if(playerData != null)
+			{
+				successData.nbrEnemy += playerData.currentEnemyKilled;
+				successData.nbrPieceOfLoot += playerData.currentPieceOfLifeLooted;
+				successData.nbrCoin += playerData.currentCoinLooted;
+				successData.nbrBuying += playerData.currentNbrBuying;
+			}
+		}
+		successData.isCoop = player2 != null;
+		successData.playerSkin1 = HelperGO.GetEnumFromString<Character>(skinPlayer1);
+		successData.playerSkin2 = HelperGO.GetEnumFromString<Character>(skinPlayer2);
+		successData.isTutorial = IsTutorial();
+		successData.isCampaign = IsCampaign();
+		successData.isWinLevel = true;
+		successData.levelEnded = IsTutorial() ? LevelMenuButton.None : HelperGO.GetEnumFromString<LevelMenuButton>(GetCurrentLevelName());
+		steamGlobalManager.ProcessSteamSucces(saveData.GetGlobalSaveData(), successData);
+	}
 	#endregion
 	
 	#region Time

@@ -542,8 +542,8 @@ public class EndGameView : MonoBehaviour
             SetTextPopUp(unlockEvent);
         }
 
-        inputGamePadForcePopUpContainer.enabled = base.enabled;
-        canvasPopUpContainer.interactable = base.enabled;
+        inputGamePadForcePopUpContainer.enabled = enable;
+        canvasPopUpContainer.interactable = enable;
         EventSystem.current.SetSelectedGameObject((enable)?yesButton : null);
 
         if(!enable)

@@ -129,6 +129,7 @@ public class TutorialGameView : MonoBehaviour
             else
             {
                 PlayStep(true, nextStep, 0f, true);
+                nextStep = string.Empty;
             }
         }
     }

@@ -54,6 +54,8 @@ namespace UnityEngine
             RunCoroutines(Phase.Update);
             Animator.UpdateAll();
             ForEach("LateUpdate");
+            GUI.drawnLabels.Clear();
+            ForEach("OnGUI");
             RunCoroutines(Phase.EndOfFrame);
             RunDestroys();
             s_Behaviours.RemoveAll(b => b.m_Destroyed);

@@ -1,4 +1,4 @@
-// Stands in for Unity's 2D physics (Rigidbody2D, colliders, effectors, Physics2D, RaycastHit2D, Collision2D): bodies and colliders hold their values, nothing is simulated and casts hit nothing.
+// Stands in for Unity's 2D physics (Rigidbody2D, colliders, effectors, Physics2D, RaycastHit2D, Collision2D): bodies and colliders hold their values, nothing is simulated; a Linecast hits box colliders only, other casts hit nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -155,6 +155,8 @@ namespace UnityEngine
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
+        internal RaycastHit2D(Collider2D collider) : this() { this.collider = collider; }
+
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -195,9 +197,39 @@ namespace UnityEngine
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
+        // The nearest enabled BoxCollider2D (on a layer of the mask) the segment crosses, as an axis-aligned box.
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit2D();
+            RaycastHit2D best = new RaycastHit2D();
+            float bestT = float.MaxValue;
+            Vector2 d = end - start;
+            foreach (GameObject go in GameObject.AllLive())
+            {
+                if ((layerMask & (1 << go.layer)) == 0) continue;
+                foreach (BoxCollider2D box in go.GetComponents<BoxCollider2D>())
+                {
+                    if (!box.enabled) continue;
+                    Vector3 scale = go.transform.lossyScale;
+                    Vector2 half = new Vector2(Mathf.Abs(box.size.x * scale.x), Mathf.Abs(box.size.y * scale.y)) / 2f;
+                    Vector2 center = (Vector2)go.transform.position + new Vector2(box.offset.x * scale.x, box.offset.y * scale.y);
+                    float t0 = 0f, t1 = 1f;
+                    for (int axis = 0; axis < 2 && t0 <= t1; axis++)
+                    {
+                        float p = axis == 0 ? start.x : start.y, v = axis == 0 ? d.x : d.y;
+                        float lo = (axis == 0 ? center.x - half.x : center.y - half.y), hi = (axis == 0 ? center.x + half.x : center.y + half.y);
+                        if (v == 0f) { if (p < lo || p > hi) t0 = 2f; continue; }
+                        float a = (lo - p) / v, b = (hi - p) / v;
+                        t0 = Mathf.Max(t0, Mathf.Min(a, b));
+                        t1 = Mathf.Min(t1, Mathf.Max(a, b));
+                    }
+                    if (t0 <= t1 && t0 < bestT)
+                    {
+                        bestT = t0;
+                        best = new RaycastHit2D(box) { point = start + d * t0, fraction = t0, distance = d.magnitude * t0 };
+                    }
+                }
+            }
+            return best;
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)

@@ -309,9 +309,9 @@ public class RulePlatformFloor : RulePlatform
     {
         if(this.currentSquareSet != null)
         {
-            foreach (var key in this.currentSquareSet.squareDecoTypeSetDico.Keys)
+            foreach (var key in this.currentSquareSet.squareTypeSetDico.Keys)
             {
-                this.currentSquareSet.squareDecoTypeSetDico[key].SetToEmpty();
+                this.currentSquareSet.squareTypeSetDico[key].SetToEmpty();
                 Debug.LogError("coucou " + key);
             }
         }

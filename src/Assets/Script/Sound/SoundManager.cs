@@ -389,7 +389,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            difValue = -3 * currentValue;
+            difValue = -3 * (5 - currentValue);
         }
 
         float value = MAX_BASE_MASTER_SOUND + difValue;
@@ -418,7 +418,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            difValue = -3 * currentValue;
+            difValue = -3 * (5 - currentValue);
         }
 
         MAX_MASTER = MAX_BASE_MASTER + difValue;

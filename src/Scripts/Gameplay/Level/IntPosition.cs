@@ -293,7 +293,7 @@ public class IntPosition
     {
         get
         {
-            return IntPosition.GetIntPositionFromPosition(0, 0);
+            return IntPosition.GetIntPositionFromPosition(1, 1);
         }
     }
 
@@ -301,7 +301,7 @@ public class IntPosition
     {
         get
         {
-            return IntPosition.GetIntPositionFromPosition(1, 1);
+            return IntPosition.GetIntPositionFromPosition(0, 0);
         }
     }
 

@@ -90,7 +90,7 @@ public class PlayerView : MonoBehaviour
 	public void ConnectRebirthView(bool isPlayerOne, OnUpdatePlayerStateEvent playerEvent)
 	{
 		rebirthInteractGo.SetActive(true);
-		interactComponent = rebirthInteractGo.GetComponentInChildren<SquareExit>();
+		interactComponent = rebirthInteractGo.GetComponentInChildren<SquareExit>(true);
 		interactComponent.SetPlayerEvent(isPlayerOne, playerEvent);
 		rebirthInteractGo.SetActive(false);
 	}
@@ -126,7 +126,7 @@ public class PlayerView : MonoBehaviour
 
 		//REBIRTH
 		rebirthInteractGo = HelperGO.GetGOByNameRecursivlyFromParent("RebirthInteractGo", gameObject);
-		textCounterRebirth = rebirthInteractGo.GetComponentInChildren<Text>();
+		textCounterRebirth = rebirthInteractGo.GetComponentInChildren<Text>(true);
 		rebirthInteractGo.SetActive(false);
 
 		parentWorldRootPlayer = transform.parent;
@@ -381,7 +381,7 @@ public class PlayerView : MonoBehaviour
 	public void PWJUMP_TECHNO_SetAnimationState(PowerKeyState powerJumpState, bool isLoop, int lvl, float timeScale = 1, bool forceSetUpPose = false)
 	{
 		string nameAnim = powerJumpState.ToString().ToLower();
-		if (powerJumpState == PowerKeyState.NONE || powerJumpState == PowerKeyState.DIE)
+		if (powerJumpState == PowerKeyState.CONCENTRATION || powerJumpState == PowerKeyState.DIE)
 		{
 			if (lvl > 0)
 			{
@@ -406,7 +406,7 @@ public class PlayerView : MonoBehaviour
 	public void PWPLANT_TECHNO_SetAnimationState(PowerPlantState powerPlantState, bool isLoop, int lvl, float timeScale = 1, bool forceSetUpPose = false)
 	{
 		string nameAnim = powerPlantState.ToString().ToLower();
-		if (powerPlantState == PowerPlantState.NONE || powerPlantState == PowerPlantState.DIE)
+		if (powerPlantState == PowerPlantState.CONCENTRATION || powerPlantState == PowerPlantState.DIE)
 		{
 			if (lvl > 0)
 			{
@@ -440,7 +440,7 @@ public class PlayerView : MonoBehaviour
 				SetAnimationState(ref skeletonAnimationPWA, nameAnim, false, 2, true, 0);
 			}
 		}
-		else if (powerAttackState == PowerAttackState.NONE)
+		else if (powerAttackState == PowerAttackState.CONCENTRATION)
 		{
 			if (lvl > 0)
 			{

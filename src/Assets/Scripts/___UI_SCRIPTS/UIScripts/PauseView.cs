@@ -398,8 +398,8 @@ public class PauseView : MonoBehaviour
             popUpContainer.SetActive(true);
             SetTextPopUp();
         }
-        inputGamePadForcePopUpContainer.enabled = this.enabled;
-        canvasPopUpContainer.interactable = this.enabled;
+        inputGamePadForcePopUpContainer.enabled = enable;
+        canvasPopUpContainer.interactable = enable;
         EventSystem.current.SetSelectedGameObject(enable ? noButton : null);
         if (!enable)
         {

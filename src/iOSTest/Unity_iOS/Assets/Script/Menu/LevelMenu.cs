@@ -1226,8 +1226,8 @@ public class LevelMenu : MonoBehaviour
     {
         if ( enable ) popUpContainer.SetActive(enable);
 
-        inputGamePadForcePopUpContainer.enabled = this.enabled;
-        canvasPopUpContainer.interactable = this.enabled;
+        inputGamePadForcePopUpContainer.enabled = enable;
+        canvasPopUpContainer.interactable = enable;
 
         if ( enable )
         {

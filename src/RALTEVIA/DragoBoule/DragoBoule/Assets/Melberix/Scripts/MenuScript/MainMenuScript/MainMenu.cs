@@ -891,7 +891,7 @@ public class MainMenu : MonoBehaviour
     {        
         if (GlobalText.IsLanguageIsSetted() == false)
         {
-            bool isFrenchLanguage = (globalManager.GetSystemLanguage() == SystemLanguage.Afrikaans);
+            bool isFrenchLanguage = (globalManager.GetSystemLanguage() == SystemLanguage.French);
             GlobalText.SetDefaultLanguage(isFrenchLanguage);
             Debug.Log("[CheckIfLanguageIsAlreadySetted] set default language " + (isFrenchLanguage ? "French" : "Other"));
         }

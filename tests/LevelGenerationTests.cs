@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class LevelGenerationTests : GameTest
+{
+    // As GameManager.OnLevelDataLoaded: InitScene, the game event manager takes the challenges' events, GenerateLevel.
+    static LevelManager Generate(bool challenges = true, System.Action<GameObject> tune = null)
+    {
+        GameObject root = LevelData.BuildRootLevel();
+        GameObject data = LevelData.BuildDataScene(challenges);
+        tune?.Invoke(data);
+        LevelManager lm = new GameObject("GameManager").AddComponent<LevelManager>();
+        lm.InitScene(root);
+        if (challenges) lm.GetLevel().challenges.OnGameEvent = (e, args) => { };
+        lm.GenerateLevel();
+        return lm;
+    }
+
+    static IEnumerable<Floor> Played(Level level) { return Enumerable.Range(1, level.endGeneratedFloor).Select(i => level.floorDictionnary[i]); }
+
+    static string Key(GameObject square)
+    {
+        string[] c = square.name.Split('_');
+        return (int.Parse(c[1]) * LevelConstant.LEVEL_NBR_SQUARE_BY_BLOC_HORIZONTAL + int.Parse(c[4])) + "_" + c[5];
+    }
+
+    [Fact]
+    public void GenerateLevelBuildsFloorsWallsDoorsPlatformsEnemiesLootAndChallenges()
+    {
+        Level level = Generate().GetLevel();
+
+        AssertNoException();
+        Assert.Equal(3, level.endGeneratedFloor);
+        Assert.Equal(7, level.floorDictionnary.Count); // ground, 3 played floors, exit floor, 2 secret rooms
+        foreach (Floor f in level.floorDictionnary.Values)
+        {
+            Assert.Equal(level.transform, f.floorGO.transform.parent);
+            Assert.Equal("Floor_" + f.indexFloor, f.floorGO.name);
+            Assert.NotEmpty(f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Wall));
+        }
+        Assert.NotNull(level.GetEntrance(1));
+        GameObject exit = level.GetExit();
+        Assert.NotNull(exit.GetComponent<SquareExit>());
+        Assert.Equal("ExitDoor", exit.tag);
+        foreach (Floor f in Played(level))
+        {
+            Assert.Equal(7, f.HeightFloor);
+            Assert.NotNull(f.exit.GetComponentInChildren<Portal>());
+            var platforms = f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Sol).Values.Concat(f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.OneWay).Values).ToList();
+            Assert.NotEmpty(platforms);
+            Assert.Contains(platforms, p => p.GetComponentInChildren<Collider2D>() != null);
+            Assert.Contains(platforms, p => p.GetComponentInChildren<SpriteRenderer>()?.sprite != null);
+            Assert.True(f.Enemies.enemiesDicoByName.Count >= f.nbrPWJump);
+            Assert.All(f.Enemies.enemiesDicoByName.Values, e => Assert.Equal(f.enemyContainer.transform, e.transform.parent));
+            Assert.Contains(f.lootContainer.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("Loot_"));
+        }
+        Assert.Equal(2, level.challenges.dicoChallengebySecretRoom.Count);
+        Assert.Contains(level.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("SellerRoom"));
+        Assert.Contains(level.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("SellerDoor"));
+    }
+
+    // Every set a rule gave up (e.g. a moving platform under its 2 squares) leaves its squares free again.
+    [Fact]
+    public void RejectedPlatformSetsLeaveNoOwnedSquares()
+    {
+        Level level = Generate(false).GetLevel();
+        FieldInfo keptField = typeof(PlatformsGenerator).GetField("listAllSetSquare", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (Floor f in Played(level))
+        {
+            var kept = (List<SetSquareType>)keptField.GetValue(f.Plaforms);
+            Assert.All(f.SuperBlocksManager.dicoSquareType.Values.Where(q => q != null && q.IsInSet()), q => Assert.Contains(q.GetOwnedSet(), kept));
+        }
+    }
+
+    // Places: enemies, loot and platforms never share a square; the portal square is the floor's Specifics at its grid key.
+    [Fact]
+    public void PlacedElementsNeverOverlapAndPortalSquareIsKeptSpecific()
+    {
+        Level level = Generate(false).GetLevel();
+        foreach (Floor f in Played(level))
+        {
+            var enemies = f.Enemies.enemiesDicoByName.Keys.Select(k => string.Join("_", k.Split('_').Skip(1).Take(2))).ToList();
+            var loot = f.lootContainer.GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith("Loot_")).Select(t => t.name.Substring(5)).ToList();
+            var platforms = f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Sol).Keys.Concat(f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.OneWay).Keys).ToList();
+            var all = enemies.Concat(loot).Concat(platforms).ToList();
+            Assert.Equal(all.Count, all.Distinct().Count());
+            Assert.Same(f.exit, f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Specifics).GetValueOrDefault(Key(f.exit)));
+        }
+    }
+
+    // The difficulty budget of each floor is spent, by tier: the first floors only get the easy type (3 floors, 2 tiers).
+    [Fact]
+    public void EnemyBudgetIsSpentPerFloorAndTierByTier()
+    {
+        Level level = Generate(false).GetLevel();
+        RuleEnemy rule = level.CurrentRuleEnemy;
+        for (int seed = 1; seed <= 10; seed++)
+        {
+            Random.InitState(seed);
+            rule.GenerateRuleData(level);
+            float spent = 0;
+            foreach (Floor f in Played(level))
+            {
+                var byType = rule.enemiesByFloor[f.indexFloor];
+                Assert.True(byType.Values.Sum() >= f.nbrPWJump);
+                spent += byType.Sum(p => p.Value * rule.GetDiffcultyEnemy(p.Key));
+                if (f.indexFloor <= 2) Assert.Equal(0, byType.GetValueOrDefault(LevelData.FlyingEnemy));
+            }
+            Assert.InRange(spent, rule.totalDiffEnnemi, rule.totalDiffEnnemi + 3 * 10);
+        }
+    }
+
+    // A loot budget of 0 places no loot.
+    [Fact]
+    public void NoLootWhenTheLevelHasNone()
+    {
+        Level level = Generate(false, d => d.GetComponent<LootDataContainer>().nbrLifeInLevel = 0).GetLevel();
+        Assert.All(Played(level), f => Assert.DoesNotContain(f.lootContainer.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("Loot_")));
+    }
+
+    [Fact]
+    public void RegenerateGivesAFreshLevelWithoutLeftovers()
+    {
+        LevelManager lm = Generate(false);
+        Level level = lm.GetLevel();
+        List<GameObject> first = Played(level).SelectMany(f => f.Enemies.enemiesDicoByName.Values).ToList();
+        lm.Regenerate();
+        Frames(1);
+        System.IO.File.WriteAllText("/tmp/tlevel-log.txt", log.ToString());
+        AssertNoException();
+        Assert.All(first, e => Assert.True(e == null));
+        Assert.Equal(level.floorDictionnary.Count, level.transform.Cast<Transform>().Count(t => t.name.StartsWith("Floor_")));
+        Assert.Equal(1, level.transform.Cast<Transform>().Count(t => t.name == "Floor_1"));
+        Assert.All(Played(level), f => Assert.NotEmpty(f.Enemies.enemiesDicoByName));
+    }
+
+    // Moving platforms (an animated skin) start on their square and travel along their path over the frames.
+    [Fact]
+    public void MovingPlatformsStartOnTheirSquareAndMove()
+    {
+        Level level = Generate(false).GetLevel();
+        MovePlatform[] moving = level.GetComponentsInChildren<MovePlatform>();
+        Assert.NotEmpty(moving);
+        var moveSquares = level.floorDictionnary.Values.Where(f => f.SuperBlocksManager != null).SelectMany(f => f.SuperBlocksManager.dicoSquareType.Values)
+            .Where(q => q != null && q.IsInSet() && q.ruleObjectContains == RuleObject.PlatformMove).Select(q => q.originSquare.transform.position).ToList();
+        Assert.All(moving, m => Assert.Contains(m.transform.position, moveSquares));
+        Vector3[] start = moving.Select(m => m.transform.position).ToArray();
+        Frames(300);
+        Assert.Contains(Enumerable.Range(0, moving.Length), i => moving[i].transform.position != start[i]);
+        Assert.All(Enumerable.Range(0, moving.Length), i => Assert.True(moving[i].transform.position.x == start[i].x || moving[i].transform.position.y == start[i].y));
+        AssertNoException();
+    }
+}
