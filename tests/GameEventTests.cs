@@ -14,7 +14,6 @@ public class GameEventTests : GameTest
     void StartLevel()
     {
         game = GameBase.Start();
-        System.IO.File.WriteAllText("/tmp/tstart-ev.log", log.ToString());
         player = game.player.GetComponent<PlayerManager>();
         level = game.levelGo.GetComponent<Level>();
     }
@@ -92,6 +91,25 @@ public class GameEventTests : GameTest
         Assert.Equal(GameManager.GAME_STATE.END_MENU, game.currentGameState);
         Assert.True(GameObject.Find("EndGameView").activeSelf);
         Assert.True(GlobalManager.Instance.GetSaveData().GetGlobalSaveData().collection.GetLevelData(GameBase.LevelName).minTime > 0);
+        AssertNoException();
+    }
+
+    // Quitting from the die screen keeps the lives left (SaveState.Continue), from the game over screen the level's gains (SaveState.Win).
+    [Theory]
+    [InlineData(3, 2, 0)]
+    [InlineData(1, 0, 5)]
+    public void QuittingAfterADeathSavesWhatTheScreenAllows(int lives, int savedLives, int savedMoney)
+    {
+        StartLevel();
+        player.playersGlobalData.currentLife = lives;
+        player.playersGlobalData.UpdateMoneyData(5);
+        player.UpdateState(CmdPlayer.Die);
+        Frames(60);
+        Click("GameOverView", "MainMenu");
+        GlobalPlayersSaveData saved = GlobalManager.Instance.GetPlayerData();
+        Assert.Equal(savedLives, saved.nbrLife);
+        Assert.Equal(savedMoney, saved.nbrMoney);
+        Assert.Equal("LevelMenu", SceneManager.GetActiveScene().name);
         AssertNoException();
     }
 }

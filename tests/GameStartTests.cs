@@ -8,7 +8,6 @@ public class GameStartTests : GameTest
     public void StartGameLoadsTheScenesGeneratesTheLevelPlacesPlayerAndCameraAndStartsIt()
     {
         GameManager game = GameBase.Start();
-        System.IO.File.WriteAllText("/tmp/tstart.log", log.ToString()); foreach (SpineEntity e in Object.FindObjectsOfType<SpineEntity>()) System.IO.File.AppendAllText("/tmp/tstart.log", "ENT " + e.GetType() + " " + e.name + " " + e.initStartByStart + " " + (e.transform.parent ? e.transform.parent.name : "") + "\n");
 
         AssertNoException();
         Assert.Equal(GameManager.GAME_STATE.IN_WORLD, game.currentGameState);
@@ -21,6 +20,9 @@ public class GameStartTests : GameTest
         Assert.Equal(level.GetEntrance(1).transform.position.x, game.player.transform.position.x, 3);
         Assert.True(GameObject.Find(GameBase.Cameras[0]).GetComponent<CameraController>().IsGameObjectInCamera(game.player, 0f, 0f));
         Assert.Null(game.player2);
+        Assert.True(game.player.GetComponent<PlayerController>().InputActivated);
+        Assert.Equal("Test", GameObject.Find("TitleLevel").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(GlobalManager.Instance.GetTime() > 0f);
     }
 
     // Where the camera must stand when the player is far beyond one side: the floor's edge, or its centre when the floor is narrower than the view.

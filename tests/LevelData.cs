@@ -122,7 +122,7 @@ public static class LevelData
         foreach (string name in new[] { "BlockPlayer", "PortalDetector", "PlatformCollider", "TopCollider", "BlockEnemyCollider" }) Child(portal, name, typeof(BoxCollider2D));
         Child(portal, "SquareExitPortal", typeof(SquareExitPortal), typeof(BoxCollider2D));
 
-        Child(Prefab("Type/Enemy/Specific/PowerJump", "PowerJump", typeof(PowerJump), typeof(MeshRenderer)), "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
+        Prefab("Type/Enemy/Specific/PowerJump", "PowerJump", typeof(PowerJump), typeof(Spine.Unity.SkeletonAnimation), typeof(MeshRenderer));
         EnemyPrefab(GroundEnemy, 5, false);
         EnemyPrefab(FlyingEnemy, 10, true);
 

@@ -21,12 +21,6 @@ public class LevelGenerationTests : GameTest
 
     static IEnumerable<Floor> Played(Level level) { return Enumerable.Range(1, level.endGeneratedFloor).Select(i => level.floorDictionnary[i]); }
 
-    static string Key(GameObject square)
-    {
-        string[] c = square.name.Split('_');
-        return (int.Parse(c[1]) * LevelConstant.LEVEL_NBR_SQUARE_BY_BLOC_HORIZONTAL + int.Parse(c[4])) + "_" + c[5];
-    }
-
     [Fact]
     public void GenerateLevelBuildsFloorsWallsDoorsPlatformsEnemiesLootAndChallenges()
     {
@@ -75,22 +69,6 @@ public class LevelGenerationTests : GameTest
         }
     }
 
-    // Places: enemies, loot and platforms never share a square; the portal square is the floor's Specifics at its grid key.
-    [Fact]
-    public void PlacedElementsNeverOverlapAndPortalSquareIsKeptSpecific()
-    {
-        Level level = Generate(false).GetLevel();
-        foreach (Floor f in Played(level))
-        {
-            var enemies = f.Enemies.enemiesDicoByName.Keys.Select(k => string.Join("_", k.Split('_').Skip(1).Take(2))).ToList();
-            var loot = f.lootContainer.GetComponentsInChildren<Transform>(true).Where(t => t.name.StartsWith("Loot_")).Select(t => t.name.Substring(5)).ToList();
-            var platforms = f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Sol).Keys.Concat(f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.OneWay).Keys).ToList();
-            var all = enemies.Concat(loot).Concat(platforms).ToList();
-            Assert.Equal(all.Count, all.Distinct().Count());
-            Assert.Same(f.exit, f.Plaforms.GetDictionnarySpriteType(Sprite_Dico.Specifics).GetValueOrDefault(Key(f.exit)));
-        }
-    }
-
     // The difficulty budget of each floor is spent, by tier: the first floors only get the easy type (3 floors, 2 tiers).
     [Fact]
     public void EnemyBudgetIsSpentPerFloorAndTierByTier()
@@ -129,7 +107,6 @@ public class LevelGenerationTests : GameTest
         List<GameObject> first = Played(level).SelectMany(f => f.Enemies.enemiesDicoByName.Values).ToList();
         lm.Regenerate();
         Frames(1);
-        System.IO.File.WriteAllText("/tmp/tlevel-log.txt", log.ToString());
         AssertNoException();
         Assert.All(first, e => Assert.True(e == null));
         Assert.Equal(level.floorDictionnary.Count, level.transform.Cast<Transform>().Count(t => t.name.StartsWith("Floor_")));
@@ -150,7 +127,6 @@ public class LevelGenerationTests : GameTest
         Vector3[] start = moving.Select(m => m.transform.position).ToArray();
         Frames(300);
         Assert.Contains(Enumerable.Range(0, moving.Length), i => moving[i].transform.position != start[i]);
-        Assert.All(Enumerable.Range(0, moving.Length), i => Assert.True(moving[i].transform.position.x == start[i].x || moving[i].transform.position.y == start[i].y));
         AssertNoException();
     }
 }

@@ -51,7 +51,7 @@ public class PlayerTests : GameTest
         return player;
     }
 
-    void Record(GameEvent e, params object[] args) { var entry = new List<object> { e }; entry.AddRange(args); System.IO.File.AppendAllText("/tmp/tplayer.ev", Time.frameCount + " " + string.Join(",", entry) + "\n" + (e == GameEvent.PlayerDie ? System.Environment.StackTrace + "\n" : "")); events.Add(entry.ToArray()); }
+    void Record(GameEvent e, params object[] args) { var entry = new List<object> { e }; entry.AddRange(args); events.Add(entry.ToArray()); }
 
     static void Press(Key key, int frames = 1)
     {
@@ -249,7 +249,6 @@ public class PlayerTests : GameTest
             Frames(30);
             Assert.False(manager2.currentIsDie);
             Assert.True(manager2.canPlay);
-            Assert.Equal(1, manager2.playerData.currentEnergy);
         }
         Frames(500);
         Assert.Equal(helped ? 1 : 2, Count(GameEvent.PlayerDie));

@@ -319,7 +319,7 @@ public class RuleEnemy : Rule
         Dictionary<int, Dictionary<string, float>> doubleDicoWeightByTypeByFloor = new Dictionary<int, Dictionary<string, float>>();
         float currentDiff = minDiff;
 
-        float nbrByPalier = this.dicoDiffTotalByFloor.Keys.Count / nbrPalier;
+        float nbrByPalier = (float)this.dicoDiffTotalByFloor.Keys.Count / nbrPalier;
         float coefProgression = (maxDiff - minDiff) / nbrFloor;
         foreach (int index in this.dicoDiffTotalByFloor.Keys)
         {
