@@ -91,6 +91,43 @@ public class LevelGenerationTests : GameTest
         }
     }
 
+    // From the entrance, each jump rises 1 + the power keys of the power-jump enemies already reached, and spans 4 squares
+    // (RulePlatformFloor: one-ways spaced by powerAccessReach + 1, NBR_WIDTH_MAX_ACCESSIBILITY): every ground enemy and loot is in reach.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    public void EveryGroundEnemyAndLootCanBeReachedFromTheEntrance(int seed)
+    {
+        Random.InitState(seed);
+        foreach (Floor f in Played(Generate(false).GetLevel()))
+        {
+            PlatformsGenerator p = f.Plaforms;
+            var enemies = f.Enemies.enemiesDicoReachable.Concat(f.Enemies.enemiesDicoNotReachable).Where(e => !e.Value.GetComponent<Enemy>().isFlyEntity).ToList();
+            var targets = enemies.Select(e => e.Key).Concat(f.Loots.GetSetsLoot().Values.SelectMany(s => s.dicoLoot.Keys)).Select(IntPosition.GetIntPositionFromKey).ToList();
+            var spots = new HashSet<(int x, int y)>();
+            for (int x = f.startX; x <= f.endX; x++)
+                for (int y = 0; y < f.HeightFloor; y++)
+                    if (p.IsNotSquareType(x + "_" + y, Sprite_Dico.Wall, Sprite_Dico.Sol) && (y == 0 || p.IsOneOfSquareType(x + "_" + (y - 1), Sprite_Dico.Wall, Sprite_Dico.Sol, Sprite_Dico.OneWay))) spots.Add((x, y));
+            int power = -1, keys = 0;
+            var reached = new HashSet<(int x, int y)>();
+            while (power < keys)
+            {
+                power = keys;
+                reached = new HashSet<(int x, int y)> { (f.entranceX, 0) };
+                var todo = new Queue<(int x, int y)>(reached);
+                while (todo.Count > 0)
+                {
+                    var s = todo.Dequeue();
+                    foreach (var n in spots.Where(n => System.Math.Abs(n.x - s.x) <= 4 && n.y - s.y <= 1 + power && reached.Add(n)).ToList()) todo.Enqueue(n);
+                }
+                keys = enemies.Count(e => e.Value.GetComponent<Enemy>().IsPowerJumpEnemy() && reached.Contains((IntPosition.GetXPositionFromKey(e.Key), IntPosition.GetYPositionFromKey(e.Key))));
+            }
+            Assert.All(targets, t => Assert.Contains(reached, s => System.Math.Abs(t.xPosition - s.x) <= 4 && t.yPosition - s.y >= 0 && t.yPosition - s.y <= 1 + power));
+        }
+    }
+
     // A loot budget of 0 places no loot.
     [Fact]
     public void NoLootWhenTheLevelHasNone()

@@ -13,6 +13,7 @@ public class SoundTests : GameTest
     static SoundManager Started()
     {
         SoundManager sound = SoundTree.Build();
+        sound.ChangeMaxMusic(5, false); // the main menu's default setting; the value is static and outlives a test
         Frames(1);
         return sound;
     }

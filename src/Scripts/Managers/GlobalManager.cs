@@ -159,19 +159,7 @@ public class GlobalManager : Singleton<GlobalManager> {
 	
 	private IEnumerator DestroySceneCoroutine(string pathPrefix, OnUpdateStateEvent callback)
 	{
-		List<Scene> toUnload = new List<Scene>();
-		for(int i = 0; i < SceneManager.sceneCount; i++)
-		{
-			Scene scene = SceneManager.GetSceneAt(i);
-			if(scene.path.Contains(pathPrefix))
-			{
-				toUnload.Add(scene);
-			}
-		}
-		foreach(Scene scene in toUnload)
-		{
-			yield return SceneManager.UnloadSceneAsync(scene);
-		}
+		yield return StartCoroutine(UnloadScenes(scene => scene.path.Contains(pathPrefix)));
 		if(callback != null)
 		{
 			callback();
@@ -186,11 +174,22 @@ public class GlobalManager : Singleton<GlobalManager> {
 	
 	private IEnumerator LoadSceneAloneCoroutine(string sceneName, OnUpdateStateEvent callback)
 	{
+		yield return StartCoroutine(UnloadScenes(scene => scene.name != LOADING_SCENE));
+		yield return SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
+		SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
+		if(callback != null)
+		{
+			callback();
+		}
+	}
+	
+	private IEnumerator UnloadScenes(System.Predicate<Scene> match)
+	{
 		List<Scene> toUnload = new List<Scene>();
 		for(int i = 0; i < SceneManager.sceneCount; i++)
 		{
 			Scene scene = SceneManager.GetSceneAt(i);
-			if(scene.name != LOADING_SCENE)
+			if(match(scene))
 			{
 				toUnload.Add(scene);
 			}
@@ -198,12 +197,6 @@ public class GlobalManager : Singleton<GlobalManager> {
 		foreach(Scene scene in toUnload)
 		{
 			yield return SceneManager.UnloadSceneAsync(scene);
-		}
-		yield return SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
-		SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
-		if(callback != null)
-		{
-			callback();
 		}
 	}
 	

@@ -3,6 +3,5 @@ using UnityEngine;
 public enum PowerAttackState
 {
     CONCENTRATION,
-    DIE,
-    NONE
+    DIE
 }

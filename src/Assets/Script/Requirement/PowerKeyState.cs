@@ -3,6 +3,5 @@ using UnityEngine;
 public enum PowerKeyState
 {
     CONCENTRATION,
-    DIE,
-    NONE
+    DIE
 }

@@ -3,6 +3,5 @@ using UnityEngine;
 public enum PowerPlantState
 {
     CONCENTRATION,
-    DIE,
-    NONE
+    DIE
 }

@@ -110,69 +110,36 @@ public class PlayerController : MonoBehaviour
         if (jump.WasPressed)
         {
             SendCommand(CmdPlayer.JumpDetect);
-            SendCommand(CmdPlayer.Jump);
         }
-        if (jump.IsPressed)
-        {
-            SendCommand(CmdPlayer.Glide);
-        }
+        SendCommands(jump, CmdPlayer.Jump, CmdPlayer.Glide, null);
 
         //Tir ; maintenu : concentration de la power attack, relaché : tir concentré
-        PlayerAction fire = playerActions.remapActions[ReMapKey.Fire];
-        if (fire.WasPressed)
-        {
-            SendCommand(CmdPlayer.Attack);
-        }
-        if (fire.IsPressed)
-        {
-            SendCommand(CmdPlayer.AttackPress);
-        }
-        if (fire.WasReleased)
-        {
-            SendCommand(CmdPlayer.AttackUp);
-        }
-
-        PlayerAction powerJump = playerActions.remapActions[ReMapKey.PowerJump];
-        if (powerJump.WasPressed)
-        {
-            SendCommand(CmdPlayer.PowerJumpDown);
-        }
-        if (powerJump.WasReleased)
-        {
-            SendCommand(CmdPlayer.PowerJumpUp);
-        }
-
-        PlayerAction powerSeed = playerActions.remapActions[ReMapKey.PowerSeed];
-        if (powerSeed.WasPressed)
-        {
-            SendCommand(CmdPlayer.PowerPlantDown);
-        }
-        if (powerSeed.WasReleased)
-        {
-            SendCommand(CmdPlayer.PowerPlantUp);
-        }
-
-        if (playerActions.remapActions[ReMapKey.Interact].WasPressed)
-        {
-            SendCommand(CmdPlayer.OnInputInteract);
-        }
+        SendCommands(playerActions.remapActions[ReMapKey.Fire], CmdPlayer.Attack, CmdPlayer.AttackPress, CmdPlayer.AttackUp);
+        SendCommands(playerActions.remapActions[ReMapKey.PowerJump], CmdPlayer.PowerJumpDown, null, CmdPlayer.PowerJumpUp);
+        SendCommands(playerActions.remapActions[ReMapKey.PowerSeed], CmdPlayer.PowerPlantDown, null, CmdPlayer.PowerPlantUp);
+        SendCommands(playerActions.remapActions[ReMapKey.Interact], CmdPlayer.OnInputInteract, null, null);
 
         //Power up : appuyer pour utiliser, maintenir pour défausser
         for (int indexSlot = 0; indexSlot < POWER_UP_SLOTS.Length; indexSlot++)
         {
-            PlayerAction powerUp = playerActions.remapActions[POWER_UP_SLOTS[indexSlot]];
-            if (powerUp.WasPressed)
-            {
-                SendCommand(CmdPlayer.PowerUpDown, indexSlot);
-            }
-            if (powerUp.IsPressed)
-            {
-                SendCommand(CmdPlayer.PowerUpIsPressed, indexSlot);
-            }
-            if (powerUp.WasReleased)
-            {
-                SendCommand(CmdPlayer.PowerUpUp, indexSlot);
-            }
+            SendCommands(playerActions.remapActions[POWER_UP_SLOTS[indexSlot]], CmdPlayer.PowerUpDown, CmdPlayer.PowerUpIsPressed, CmdPlayer.PowerUpUp, indexSlot);
+        }
+    }
+
+    //La commande de l'appui, du maintien et du relachement d'une action
+    void SendCommands(PlayerAction action, CmdPlayer? pressed, CmdPlayer? held, CmdPlayer? released, params object[] args)
+    {
+        if (pressed.HasValue && action.WasPressed)
+        {
+            SendCommand(pressed.Value, args);
+        }
+        if (held.HasValue && action.IsPressed)
+        {
+            SendCommand(held.Value, args);
+        }
+        if (released.HasValue && action.WasReleased)
+        {
+            SendCommand(released.Value, args);
         }
     }
 
