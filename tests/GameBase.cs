@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,16 +11,15 @@ public static class GameBase
 
     static GameObject C(GameObject parent, string name, params Type[] components) { return LevelData.Child(parent, name, components); }
 
-    public static void Register(string level = LevelName, bool background = false)
+    public static void Register(string level = LevelName, bool background = false, Action<GameObject> data = null)
     {
         UnityPlayer.RegisterScene("UILoading", BuildLoading);
         UnityPlayer.RegisterScene("GameBase", BuildGameBase);
         UnityPlayer.RegisterScene("UIGameScene", () => PlayerPrefab.BuildUI());
         UnityPlayer.RegisterScene("Scene/LevelScene/" + level, () =>
         {
-            LevelData.BuildDataScene();
-            DoorPrefab();
-            SellerPrefabs();
+            GameObject dataScene = LevelData.BuildDataScene();
+            data?.Invoke(dataScene);
             if (background) Resources.Register("Background/Bottom 1", Background());
         });
     }
@@ -55,33 +53,6 @@ public static class GameBase
         C(null, "GameManager", typeof(GameManager));
     }
 
-    // The level's doors open and close with an animation and a sound (OpenDoor); an enemy's power jump is a Spine entity.
-    static void DoorPrefab()
-    {
-        GameObject door = Resources.Load<GameObject>("Level/" + LevelData.Skin + "/Door");
-        C(door, "Spine", typeof(SkeletonAnimation));
-        PlayerPrefab.Channel(door, "Sound", "opening", "closing");
-        Resources.Load<GameObject>("Type/Enemy/Specific/PowerJump").AddComponent<SkeletonAnimation>();
-    }
-
-    // The seller's entrance and room (InitSellerRoom): interact squares tagged with what they do, the prices in their Text.
-    static void SellerPrefabs()
-    {
-        Square(Resources.Load<GameObject>("Challenge/SellerDoor"), "SquareExit", InteractElement.SellerDoor);
-        GameObject room = Resources.Load<GameObject>("Challenge/SellerRoom");
-        Square(C(room, "Door"), "SquareExit", InteractElement.GoToLevelDoor);
-        C(Square(room, "Hearth", InteractElement.SellerItemHearth), "Price", typeof(UnityEngine.UI.Text));
-        C(Square(room, "PWA", InteractElement.SellerItemPWA), "Price", typeof(UnityEngine.UI.Text));
-        Square(room, "Inventory_0", InteractElement.InventorySlot);
-    }
-
-    public static GameObject Square(GameObject parent, string name, InteractElement tag)
-    {
-        GameObject square = C(parent, name, typeof(BoxCollider2D), typeof(SquareExit));
-        square.tag = tag.ToString();
-        return square;
-    }
-
     // The rule level's parallax background: one layer of sprites scrolling at a tenth of the camera's move.
     static GameObject Background()
     {
@@ -92,11 +63,16 @@ public static class GameBase
         return background;
     }
 
-    // As the level menu leaves it (save slot 1, the curtain loaded), then GlobalManager.StartGame and the frames until the level has started.
-    public static GameManager Start(bool twoPlayers = false, bool background = false, string level = LevelName)
+    // As the level menu leaves it (save slot 1, a new campaign of that difficulty if any, the curtain loaded), then GlobalManager.StartGame and the frames until the level has started.
+    public static GameManager Start(bool twoPlayers = false, bool background = false, string level = LevelName, DifficultyMode campaign = DifficultyMode.NONE, Action<GameObject> data = null)
     {
-        Register(level, background);
+        Register(level, background, data);
         PlayerPrefab.Boot();
+        if (campaign != DifficultyMode.NONE)
+        {
+            GlobalManager.Instance.GetSaveData().GetGlobalSaveData().CreateNewCampaign(campaign);
+            GlobalManager.Instance.currentLevelGameState = LevelMenuState.Campaign;
+        }
         SceneManager.LoadSceneAsync("UILoading", LoadSceneMode.Additive);
         UnityPlayer.Step();
         GlobalManager.Instance.isTowPlayerGame = twoPlayers;

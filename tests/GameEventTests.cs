@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using InControl;
 using UnityEngine;
@@ -11,9 +12,9 @@ public class GameEventTests : GameTest
     PlayerManager player;
     Level level;
 
-    void StartLevel()
+    void StartLevel(DifficultyMode campaign = DifficultyMode.NONE, System.Action<GameObject> data = null)
     {
-        game = GameBase.Start();
+        game = GameBase.Start(campaign: campaign, data: data);
         player = game.player.GetComponent<PlayerManager>();
         level = game.levelGo.GetComponent<Level>();
     }
@@ -28,16 +29,13 @@ public class GameEventTests : GameTest
         }
     }
 
-    void Loot(string tag)
+    void Loot(GameObject loot)
     {
-        GameObject loot = new GameObject(tag, typeof(Loot));
-        loot.tag = tag;
-        LevelData.Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
-        GameObject trigger = LevelData.Child(loot, "ColliderLoot", typeof(BoxCollider2D));
-        trigger.layer = LayerMask.NameToLayer("Loot");
         Frames(1);
-        Send(game.player, "OnTriggerEnter2D", trigger);
+        Send(game.player, "OnTriggerEnter2D", loot.transform.Find("ColliderLoot").gameObject);
     }
+
+    void Loot(TypeReward reward) { Loot(Object.Instantiate(Resources.Load<GameObject>("Loot/" + reward))); }
 
     void Interact(GameObject square)
     {
@@ -54,20 +52,42 @@ public class GameEventTests : GameTest
         Frames(30);
     }
 
-    [Fact]
-    public void KeysOpenThePortalTheSellerSellsDeathRestartsAndTheExitReachesTheResults()
+    // Only solid random platforms, so every floor has Sol sets to hide 2 squares under; a secret door takes at most one challenge
+    // of a floor and there is no loot set, so a hidden square of floor 2 is left for the power attack rewards.
+    static void HiddenSquaresForThePowerAttack(GameObject data)
     {
-        StartLevel();
+        data.GetComponent<PlatformDataContainer>().ruleOneWay.Clear();
+        data.GetComponent<PlatformDataContainer>().ruleMove.Clear();
+        data.GetComponent<ChallengeDataContainer>().nbrSecretSquare = 6;
+        data.GetComponent<LootDataContainer>().nbrLifeInLevel = 0;
+    }
+
+    [Fact]
+    public void KeysOpenThePortalASecretSquareGivesItsRewardTheSellerSellsDeathRestartsAndTheExitReachesTheResults()
+    {
+        StartLevel(data: HiddenSquaresForThePowerAttack);
         Floor floor1 = level.floorDictionnary[1];
         Portal portal = floor1.exit.GetComponentInChildren<Portal>();
-        for (int i = 0; i < floor1.nbrPWJump; i++) Loot("LootPowerJump");
-        for (int i = 0; i < floor1.nbrPWPlant; i++) Loot("LootPowerPlant");
+        for (int i = 0; i < floor1.nbrPWJump; i++) Loot(TypeReward.LootPowerJump);
+        for (int i = 0; i < floor1.nbrPWPlant; i++) Loot(TypeReward.LootPowerPlant);
         Assert.True(portal.IsOpen());
         GameObject portalSquare = portal.GetComponentInChildren<SquareExitPortal>().gameObject;
         game.player.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, 5f);
         Send(portalSquare, "OnTriggerEnter2D", game.player);
         Send(portalSquare, "OnTriggerExit2D", game.player);
         Assert.Equal(2, player.playerData.currentFloor);
+
+        SecretSquare square = level.floorDictionnary[2].lootContainer.GetComponentsInChildren<SecretSquare>(true).First(s => s.GetComponent<ChallengeObjectProperties>().GetChallenge().GetChallengeReward() == TypeReward.LootPowerAttack);
+        Challenge challenge = square.GetComponent<ChallengeObjectProperties>().GetChallenge();
+        int attacks = player.playersGlobalData.currentPowerAttack;
+        InputManager.SetKeyPressed(Key.X, true);
+        Frames(1);
+        InputManager.SetKeyPressed(Key.X, false);
+        Bullet shot = game.player.transform.parent.GetComponentsInChildren<Bullet>()[^1];
+        Send(shot.gameObject, "OnTriggerEnter2D", square.GetComponentInChildren<PolygonCollider2D>().gameObject);
+        Assert.True(challenge.isCompleted);
+        Loot(level.GetComponentsInChildren<Loot>().Single(l => l.name.StartsWith("LootPowerAttack")).gameObject);
+        Assert.Equal(attacks + 1, player.playersGlobalData.currentPowerAttack);
 
         player.playersGlobalData.UpdateMoneyData(10);
         foreach (Transform child in floor1.outlineContainer.transform)
@@ -94,13 +114,17 @@ public class GameEventTests : GameTest
         AssertNoException();
     }
 
-    // Quitting from the die screen keeps the lives left (SaveState.Continue), from the game over screen the level's gains (SaveState.Win).
+    // Quitting from the die screen keeps the lives left (SaveState.Continue), from the game over screen the level's gains (SaveState.Win),
+    // and a campaign's game over sends it back to its checkpoint (none in HARDCORE); a free level leaves the campaign where it is.
     [Theory]
-    [InlineData(3, 2, 0)]
-    [InlineData(1, 0, 5)]
-    public void QuittingAfterADeathSavesWhatTheScreenAllows(int lives, int savedLives, int savedMoney)
+    [InlineData(3, DifficultyMode.NORMAL, 2, 0, LevelMenuButton.Middle_2)]
+    [InlineData(1, DifficultyMode.NONE, 0, 5, LevelMenuButton.Middle_2)]
+    [InlineData(1, DifficultyMode.NORMAL, 0, 5, LevelMenuButton.Middle_1)]
+    [InlineData(1, DifficultyMode.HARDCORE, 0, 5, LevelMenuButton.Bottom_1)]
+    public void QuittingAfterADeathSavesWhatTheScreenAllows(int lives, DifficultyMode campaign, int savedLives, int savedMoney, LevelMenuButton savedLevel)
     {
-        StartLevel();
+        StartLevel(campaign);
+        GlobalManager.Instance.GetSaveData().GetGlobalSaveData().campaign.currentLevel = LevelMenuButton.Middle_2;
         player.playersGlobalData.currentLife = lives;
         player.playersGlobalData.UpdateMoneyData(5);
         player.UpdateState(CmdPlayer.Die);
@@ -109,6 +133,7 @@ public class GameEventTests : GameTest
         GlobalPlayersSaveData saved = GlobalManager.Instance.GetPlayerData();
         Assert.Equal(savedLives, saved.nbrLife);
         Assert.Equal(savedMoney, saved.nbrMoney);
+        Assert.Equal(savedLevel, new SaveData().LoadGlobalSaveData2(1).campaign.currentLevel);
         Assert.Equal("LevelMenu", SceneManager.GetActiveScene().name);
         AssertNoException();
     }

@@ -99,7 +99,9 @@ public static class LevelData
 
     static void RegisterPrefabs(bool challenges)
     {
-        Prefab("Level/" + Skin + "/Door", "Door");
+        GameObject door = Prefab("Level/" + Skin + "/Door", "Door");
+        Child(door, "Spine", typeof(Spine.Unity.SkeletonAnimation));
+        PlayerPrefab.Channel(door, "Sound", "opening", "closing");
         Prefab("Level/" + Skin + "/OneWayExit", "OneWayExit", typeof(BoxCollider2D));
         GameObject outline = Prefab("Level/" + Skin + "/Outline", "Outline", typeof(SpriteRenderer));
         GameObject decoContainer = Child(outline, "DecoContainer");
@@ -133,13 +135,53 @@ public static class LevelData
         SkinPrefab("Type/Platform/Move/Block/" + Skin, mover);
         SkinPrefab("Type/Platform/Platform");
 
-        Prefab("Loot/LootPieceOfLife", "LootPieceOfLife", typeof(CircleCollider2D));
+        LootPrefab(TypeReward.LootPieceOfLife);
         if (challenges)
         {
             foreach (ChallengeObject c in System.Enum.GetValues(typeof(ChallengeObject))) Prefab("Challenge/" + c, c.ToString(), typeof(BoxCollider2D));
             foreach (TypeReward r in System.Enum.GetValues(typeof(TypeReward)))
-                if (r.ToString().StartsWith("Loot") && r != TypeReward.LootPieceOfLife) Prefab("Loot/" + r, r.ToString(), typeof(CircleCollider2D));
+                if (r.ToString().StartsWith("Loot") && r != TypeReward.LootPieceOfLife) LootPrefab(r);
+            SellerPrefabs();
+            SecretSquarePrefab(Resources.Load<GameObject>("Challenge/" + ChallengeObject.HiddenObject));
         }
+    }
+
+    // A loot: the tag names the reward, the player's trigger is a child on the Loot layer (PlayerPhysics, CmdPlayerLoot).
+    static void LootPrefab(TypeReward reward)
+    {
+        GameObject loot = Prefab("Loot/" + reward, reward.ToString(), typeof(Loot));
+        loot.tag = reward.ToString();
+        Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
+        Child(loot, "ColliderLoot", typeof(BoxCollider2D)).layer = LayerMask.NameToLayer("Loot");
+    }
+
+    // The seller's entrance and room (InitSellerRoom): interact squares tagged with what they do, the prices in their Text.
+    static void SellerPrefabs()
+    {
+        Square(Resources.Load<GameObject>("Challenge/SellerDoor"), "SquareExit", InteractElement.SellerDoor);
+        GameObject room = Resources.Load<GameObject>("Challenge/SellerRoom");
+        Square(Child(room, "Door"), "SquareExit", InteractElement.GoToLevelDoor);
+        Child(Square(room, "Hearth", InteractElement.SellerItemHearth), "Price", typeof(UnityEngine.UI.Text));
+        Child(Square(room, "PWA", InteractElement.SellerItemPWA), "Price", typeof(UnityEngine.UI.Text));
+        Square(room, "Inventory_0", InteractElement.InventorySlot);
+    }
+
+    static GameObject Square(GameObject parent, string name, InteractElement tag)
+    {
+        GameObject square = Child(parent, name, typeof(BoxCollider2D), typeof(SquareExit));
+        square.tag = tag.ToString();
+        return square;
+    }
+
+    // A hidden square (SecretSquare): solid once found, the power jump's trigger "BodyCollider", a shot hits its skeleton's BodyCollider box.
+    static void SecretSquarePrefab(GameObject square)
+    {
+        square.GetComponent<BoxCollider2D>().enabled = false;
+        square.AddComponent<SecretSquare>();
+        Child(square, "SpineGo", typeof(Spine.Unity.SkeletonAnimation)).GetComponent<Spine.Unity.SkeletonAnimation>().skeletonDataAsset.GetSkeletonData(true).FindSlot(SpineManager.BODY_COLLIDER_NAME);
+        GameObject trigger = Child(square, SpineManager.BODY_COLLIDER_NAME, typeof(BoxCollider2D));
+        trigger.tag = "SecretSquare";
+        trigger.layer = LayerMask.NameToLayer("Loot");
     }
 
     static void EnemyPrefab(string name, float difficulty, bool flying)

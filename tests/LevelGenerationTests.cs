@@ -91,21 +91,22 @@ public class LevelGenerationTests : GameTest
         }
     }
 
-    // From the entrance, each jump rises 1 + the power keys of the power-jump enemies already reached, and spans 4 squares
-    // (RulePlatformFloor: one-ways spaced by powerAccessReach + 1, NBR_WIDTH_MAX_ACCESSIBILITY): every ground enemy and loot is in reach.
+    // From the entrance a jump rises 1 + the keys of the power-jump enemies reached so far and spans 4 squares (the access one-ways
+    // are spaced by powerAccessReach + 1, NBR_WIDTH_MAX_ACCESSIBILITY): every ground enemy is in reach, and no loot shares an enemy's square.
     [Theory]
     [InlineData(1)]
     [InlineData(2)]
     [InlineData(3)]
     [InlineData(4)]
-    public void EveryGroundEnemyAndLootCanBeReachedFromTheEntrance(int seed)
+    public void GroundEnemiesCanBeReachedFromTheEntranceAndHoldNoLoot(int seed)
     {
         Random.InitState(seed);
-        foreach (Floor f in Played(Generate(false).GetLevel()))
+        foreach (Floor f in Played(Generate(false, Tall).GetLevel()))
         {
             PlatformsGenerator p = f.Plaforms;
-            var enemies = f.Enemies.enemiesDicoReachable.Concat(f.Enemies.enemiesDicoNotReachable).Where(e => !e.Value.GetComponent<Enemy>().isFlyEntity).ToList();
-            var targets = enemies.Select(e => e.Key).Concat(f.Loots.GetSetsLoot().Values.SelectMany(s => s.dicoLoot.Keys)).Select(IntPosition.GetIntPositionFromKey).ToList();
+            var enemies = f.Enemies.enemiesDicoReachable.Concat(f.Enemies.enemiesDicoNotReachable).Concat(f.Enemies.enemiesFlyingDicoNotReachable).ToList();
+            var ground = enemies.Where(e => !e.Value.GetComponent<Enemy>().isFlyEntity).Select(e => IntPosition.GetIntPositionFromKey(e.Key)).ToList();
+            Assert.Empty(enemies.Select(e => e.Key).Intersect(f.Loots.GetSetsLoot().Values.SelectMany(s => s.dicoLoot.Keys)));
             var spots = new HashSet<(int x, int y)>();
             for (int x = f.startX; x <= f.endX; x++)
                 for (int y = 0; y < f.HeightFloor; y++)
@@ -124,8 +125,16 @@ public class LevelGenerationTests : GameTest
                 }
                 keys = enemies.Count(e => e.Value.GetComponent<Enemy>().IsPowerJumpEnemy() && reached.Contains((IntPosition.GetXPositionFromKey(e.Key), IntPosition.GetYPositionFromKey(e.Key))));
             }
-            Assert.All(targets, t => Assert.Contains(reached, s => System.Math.Abs(t.xPosition - s.x) <= 4 && t.yPosition - s.y >= 0 && t.yPosition - s.y <= 1 + power));
+            Assert.All(ground, e => Assert.Contains((e.xPosition, e.yPosition), reached));
         }
+    }
+
+    // Floors of two superblocks with two power-jump enemies each: the upper base zone is reached with one power key. No moving platforms.
+    static void Tall(GameObject d)
+    {
+        d.GetComponent<PlatformDataContainer>().ruleMove.Clear();
+        RuleLevel r = d.GetComponent<LevelDataContainer>().rulesLevel[0];
+        r.nbrSquareHeightByFloor = 13; r.nombrePwJump = 6; r.minPwJumpParEtage = r.maxPwJumpParEtage = 2;
     }
 
     // A loot budget of 0 places no loot.

@@ -137,16 +137,6 @@ public class PlayersGlobalData
                     data.inventory.inventoryData.Add(new PowerUpSaveData(inventoryPowerUp[index].type, inventoryPowerUp[index].level, index));
                 }
                 break;
-            //Partie perdue : les joueurs repartent de zéro
-            case SaveState.GameOver:
-                data.nbrLife = GetLifeStart();
-                data.nbrMoney = 0;
-                data.nbrPieceOfLife = 0;
-                data.nbrPowerAttack = 0;
-                data.player1Data = new PlayerSaveData();
-                data.player2Data = new PlayerSaveData();
-                data.inventory = new InventorySaveData();
-                break;
             //Mort : seule la vie perdue est gardée, le niveau reprend avec les données du début
             default:
                 data.nbrLife = currentLife;

@@ -1124,6 +1124,10 @@ public class GameEventManager
     {
         if (isStartEvent)
         {
+            if ((bool)args[1] && Singleton<GlobalManager>.Instance.currentLevelGameState == LevelMenuState.Campaign)
+            {
+                Singleton<GlobalManager>.Instance.GetSaveData().GetGlobalSaveData().campaign.ResetCurrentLevelToCheckPoint();
+            }
             player1Manager.playersGlobalData.SaveGlobalData((bool)args[1] ? SaveState.Win : SaveState.Continue);
             LockPlayersAndFadeIn();
         }
