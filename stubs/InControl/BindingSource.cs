@@ -1,18 +1,9 @@
 // Stand-in for InControl's BindingSource, KeyBindingSource and DeviceBindingSource: what an action is bound to.
 namespace InControl
 {
-    public enum BindingSourceType
-    {
-        None,
-        DeviceBindingSource,
-        KeyBindingSource
-    }
-
     public abstract class BindingSource
     {
         public abstract string Name { get; }
-        public abstract string DeviceName { get; }
-        public abstract BindingSourceType BindingSourceType { get; }
 
         // The value this source gives now; a device source reads the given device.
         internal abstract float GetValue(InputDevice device);
@@ -55,8 +46,6 @@ namespace InControl
         }
 
         public override string Name { get { return Control.ToString(); } }
-        public override string DeviceName { get { return "Keyboard"; } }
-        public override BindingSourceType BindingSourceType { get { return BindingSourceType.KeyBindingSource; } }
 
         internal override float GetValue(InputDevice device)
         {
@@ -85,8 +74,6 @@ namespace InControl
         }
 
         public override string Name { get { return Control.ToString(); } }
-        public override string DeviceName { get { return "Controller"; } }
-        public override BindingSourceType BindingSourceType { get { return BindingSourceType.DeviceBindingSource; } }
 
         internal override float GetValue(InputDevice device)
         {

@@ -10,19 +10,14 @@ namespace InControl
 
         private Dictionary<InputControlType, InputControl> controls = new Dictionary<InputControlType, InputControl>();
         private Dictionary<InputControlType, float> rawValues = new Dictionary<InputControlType, float>();
-        private StickInputControl leftStick;
-        private StickInputControl rightStick;
         private int lastFrame = -1;
 
         public InputDevice(string name)
         {
             Name = name;
-            leftStick = new StickInputControl(this);
-            rightStick = new StickInputControl(this);
         }
 
         public string Name { get; protected set; }
-        public string Meta { get; set; }
         public bool IsAttached { get; internal set; }
 
         // Stand-in only: holds a control at this value until set again; seen from the device's next frame.
@@ -42,19 +37,7 @@ namespace InControl
             return inputControl;
         }
 
-        public InputControl this[InputControlType control] { get { return GetControl(control); } }
-
-        public InputControl Action1 { get { return GetControl(InputControlType.Action1); } }
-        public InputControl Action2 { get { return GetControl(InputControlType.Action2); } }
-        public InputControl Action3 { get { return GetControl(InputControlType.Action3); } }
-        public InputControl Action4 { get { return GetControl(InputControlType.Action4); } }
-        public InputControl LeftBumper { get { return GetControl(InputControlType.LeftBumper); } }
-        public InputControl RightBumper { get { return GetControl(InputControlType.RightBumper); } }
-        public InputControl LeftTrigger { get { return GetControl(InputControlType.LeftTrigger); } }
-        public InputControl RightTrigger { get { return GetControl(InputControlType.RightTrigger); } }
         public InputControl Command { get { return GetControl(InputControlType.Command); } }
-        public TwoAxisInputControl LeftStick { get { return leftStick; } }
-        public TwoAxisInputControl RightStick { get { return rightStick; } }
 
         internal float RawValue(InputControlType control)
         {
@@ -72,10 +55,6 @@ namespace InControl
                 GetControl(raw.Key);
             foreach (InputControl control in controls.Values)
                 control.Commit(RawValue(control.Target));
-            leftStick.Commit(RawValue(InputControlType.LeftStickRight) - RawValue(InputControlType.LeftStickLeft),
-                RawValue(InputControlType.LeftStickUp) - RawValue(InputControlType.LeftStickDown));
-            rightStick.Commit(RawValue(InputControlType.RightStickRight) - RawValue(InputControlType.RightStickLeft),
-                RawValue(InputControlType.RightStickUp) - RawValue(InputControlType.RightStickDown));
         }
     }
 }

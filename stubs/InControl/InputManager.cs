@@ -30,15 +30,6 @@ namespace InControl
                 OnDeviceAttached(device);
         }
 
-        public static void DetachDevice(InputDevice device)
-        {
-            if (!devices.Remove(device))
-                return;
-            device.IsAttached = false;
-            if (OnDeviceDetached != null)
-                OnDeviceDetached(device);
-        }
-
         // Stand-in only: holds a keyboard key down or lets it go.
         public static void SetKeyPressed(Key key, bool pressed)
         {

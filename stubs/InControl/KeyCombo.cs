@@ -1,5 +1,4 @@
 // Stand-in for InControl's KeyCombo: a set of keys pressed together, read from InputManager's keyboard state.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,16 +14,6 @@ namespace InControl
         }
 
         public int IncludeCount { get { return keys == null ? 0 : keys.Length; } }
-
-        public Key GetInclude(int index)
-        {
-            return keys[index];
-        }
-
-        public void AddKey(Key key)
-        {
-            this = new KeyCombo((keys ?? new Key[0]).Append(key).ToArray());
-        }
 
         public bool IsPressed
         {
@@ -55,14 +44,6 @@ namespace InControl
         public override string ToString()
         {
             return IncludeCount == 0 ? string.Empty : string.Join(" + ", keys);
-        }
-
-        // Reads back what ToString wrote.
-        public static KeyCombo Parse(string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return new KeyCombo();
-            return new KeyCombo(text.Split('+').Select(s => (Key)Enum.Parse(typeof(Key), s.Trim())).ToArray());
         }
 
         public override bool Equals(object other)

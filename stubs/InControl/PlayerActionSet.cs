@@ -1,6 +1,5 @@
-// Stand-in for InControl's PlayerActionSet: a player's actions, updated once a frame from their bindings and set values.
+// Stand-in for InControl's PlayerActionSet: a player's actions, updated once a frame from their bindings.
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using UnityEngine;
 
 namespace InControl
@@ -9,7 +8,6 @@ namespace InControl
     {
         private List<PlayerAction> actions = new List<PlayerAction>();
         private List<PlayerOneAxisAction> oneAxisActions = new List<PlayerOneAxisAction>();
-        private List<PlayerTwoAxisAction> twoAxisActions = new List<PlayerTwoAxisAction>();
         private int lastFrame = -1;
 
         protected PlayerActionSet()
@@ -22,8 +20,6 @@ namespace InControl
         public bool Enabled { get; set; }
 
         public InputDevice ActiveDevice { get { return Device ?? InputManager.ActiveDevice; } }
-
-        public ReadOnlyCollection<PlayerAction> Actions { get { return actions.AsReadOnly(); } }
 
         protected PlayerAction CreatePlayerAction(string name)
         {
@@ -39,19 +35,12 @@ namespace InControl
 
         protected PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction negativeXAction, PlayerAction positiveXAction, PlayerAction negativeYAction, PlayerAction positiveYAction)
         {
-            PlayerTwoAxisAction action = new PlayerTwoAxisAction(this, negativeXAction, positiveXAction, negativeYAction, positiveYAction);
-            twoAxisActions.Add(action);
-            return action;
+            return new PlayerTwoAxisAction();
         }
 
         internal void AddPlayerAction(PlayerAction action)
         {
             actions.Add(action);
-        }
-
-        public PlayerAction GetPlayerActionByName(string name)
-        {
-            return actions.Find(a => a.Name == name);
         }
 
         // Every action back to its default bindings.
@@ -73,9 +62,6 @@ namespace InControl
                 action.Commit(Enabled ? action.ReadValue(device) : 0f);
             foreach (PlayerOneAxisAction axis in oneAxisActions)
                 axis.Commit(axis.positiveAction.CommittedValue - axis.negativeAction.CommittedValue);
-            foreach (PlayerTwoAxisAction axis in twoAxisActions)
-                axis.Commit(axis.positiveXAction.CommittedValue - axis.negativeXAction.CommittedValue,
-                    axis.positiveYAction.CommittedValue - axis.negativeYAction.CommittedValue);
         }
     }
 }

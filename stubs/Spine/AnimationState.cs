@@ -161,12 +161,7 @@ namespace Spine
         internal bool ended;
 
         public Animation Animation { get { return animation; } set { animation = value; } }
-        public TrackEntry Next { get { return next; } }
         public bool Loop { get { return loop; } set { loop = value; } }
-        public float Delay { get { return delay; } set { delay = value; } }
-        public float Time { get { return time; } set { time = value; } }
-        public float LastTime { get { return lastTime; } }
-        public float EndTime { get { return endTime; } set { endTime = value; } }
         public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
         public TrackEntry(Animation animation, bool loop)

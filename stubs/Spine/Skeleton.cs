@@ -10,7 +10,6 @@ namespace Spine
         public float r = 1, g = 1, b = 1, a = 1;
 
         public SkeletonData Data { get { return data; } }
-        public ExposedList<Slot> Slots { get { return slots; } }
         public Skin Skin { get { return skin; } set { skin = value; } }
         public float R { get { return r; } set { r = value; } }
         public float G { get { return g; } set { g = value; } }
@@ -82,7 +81,6 @@ namespace Spine
 
         public SlotData Data { get { return data; } }
         public Bone Bone { get { return bone; } }
-        public Attachment Attachment { get { return attachment; } set { attachment = value; } }
 
         public Slot(SlotData data, Bone bone)
         {
@@ -102,7 +100,6 @@ namespace Spine
     public class Attachment
     {
         public string name;
-        public string Name { get { return name; } }
 
         public Attachment(string name) { this.name = name; }
     }

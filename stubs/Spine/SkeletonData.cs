@@ -14,7 +14,6 @@ namespace Spine
 
         public ExposedList<Skin> Skins { get { return skins; } }
         public ExposedList<Animation> Animations { get { return animations; } }
-        public ExposedList<EventData> Events { get { return events; } }
 
         public SkeletonData()
         {
@@ -102,7 +101,6 @@ namespace Spine
         public float duration;
 
         public string Name { get { return name; } }
-        public float Duration { get { return duration; } set { duration = value; } }
 
         public Animation(string name, float duration)
         {
@@ -160,7 +158,6 @@ namespace Spine
         public float time;
 
         public EventData Data { get { return data; } }
-        public float Time { get { return time; } }
         public string String { get; set; }
 
         public Event(float time, EventData data)
@@ -175,8 +172,6 @@ namespace Spine
         public string name;
         public BoneData boneData;
 
-        public string Name { get { return name; } }
-        public BoneData BoneData { get { return boneData; } }
 
         public SlotData(string name, BoneData boneData)
         {

@@ -26,7 +26,6 @@ namespace Spine.Unity
 
         // Never null: made on Awake, or on first use while the object has not woken yet.
         public Skeleton skeleton { get { if (!valid) Initialize(false); return _skeleton; } }
-        public Skeleton Skeleton { get { return skeleton; } }
 
         public virtual void Awake()
         {

@@ -13,11 +13,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool RestartAppIfNecessary(AppId_t appId)
-        {
-            return false;
-        }
-
         public static void RunCallbacks()
         {
             if (IsRunning)

@@ -10,11 +10,6 @@ namespace Steamworks
             m_AppId = value;
         }
 
-        public static explicit operator uint(AppId_t that)
-        {
-            return that.m_AppId;
-        }
-
         public override string ToString()
         {
             return m_AppId.ToString();
@@ -28,11 +23,6 @@ namespace Steamworks
         public CGameID(AppId_t appId)
         {
             m_GameID = appId.m_AppId;
-        }
-
-        public CGameID(ulong gameId)
-        {
-            m_GameID = gameId;
         }
 
         public static explicit operator ulong(CGameID that)

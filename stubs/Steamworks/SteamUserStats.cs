@@ -6,7 +6,6 @@ namespace Steamworks
     public static class SteamUserStats
     {
         private static Dictionary<string, int> intStats = new Dictionary<string, int>();
-        private static Dictionary<string, float> floatStats = new Dictionary<string, float>();
         private static HashSet<string> achieved = new HashSet<string>();
         private static List<string> unlockedSinceStore = new List<string>();
 
@@ -46,12 +45,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ClearAchievement(string pchName)
-        {
-            unlockedSinceStore.Remove(pchName);
-            return achieved.Remove(pchName);
-        }
-
         // "name" gives the API name back, other keys an empty string.
         public static string GetAchievementDisplayAttribute(string pchName, string pchKey)
         {
@@ -64,12 +57,6 @@ namespace Steamworks
             return !string.IsNullOrEmpty(pchName);
         }
 
-        public static bool GetStat(string pchName, out float pData)
-        {
-            floatStats.TryGetValue(pchName, out pData);
-            return !string.IsNullOrEmpty(pchName);
-        }
-
         public static bool SetStat(string pchName, int nData)
         {
             if (string.IsNullOrEmpty(pchName))
@@ -78,18 +65,9 @@ namespace Steamworks
             return true;
         }
 
-        public static bool SetStat(string pchName, float fData)
-        {
-            if (string.IsNullOrEmpty(pchName))
-                return false;
-            floatStats[pchName] = fData;
-            return true;
-        }
-
         public static bool ResetAllStats(bool bAchievementsToo)
         {
             intStats.Clear();
-            floatStats.Clear();
             if (bAchievementsToo)
             {
                 achieved.Clear();

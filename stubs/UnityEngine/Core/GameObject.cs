@@ -42,7 +42,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -144,6 +143,5 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) { foreach (var g in AllLive()) if (g.m_Tag == tag) return g; return null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return AllLive().Where(g => g.m_Tag == tag).ToArray(); }
     }
 }

@@ -14,12 +14,7 @@ namespace UnityEngine
             for (int i = 0; i < user.Length; i++) s_Names[8 + i] = user[i];
         }
 
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-
         public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
     }
 
     public struct SortingLayer

@@ -27,7 +27,6 @@ namespace UnityEngine
 
         internal static void Reset() { s_Assets.Clear(); s_Placeholders.Clear(); }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance)
         {

@@ -7,10 +7,9 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         internal string m_Name;
-        internal int m_BuildIndex;
         internal bool m_Loaded = true;
         internal readonly List<GameObject> m_Roots = new List<GameObject>();
-        internal SceneData(string name, int buildIndex) { m_Name = name; m_BuildIndex = buildIndex; }
+        internal SceneData(string name) { m_Name = name; }
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -22,10 +21,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return m_Data?.m_Name; } }
         public string path { get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.m_Name + ".unity"; } }
-        public int buildIndex { get { return m_Data == null ? -1 : m_Data.m_BuildIndex; } }
         public bool isLoaded { get { return m_Data != null && m_Data.m_Loaded; } }
-        public int rootCount { get { return m_Data == null ? 0 : m_Data.m_Roots.Count; } }
-        public bool IsValid() { return m_Data != null; }
         public GameObject[] GetRootGameObjects() { return m_Data.m_Roots.ToArray(); }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
@@ -49,7 +45,7 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Clear();
             s_Pending.Clear();
             s_Building = s_DontDestroy = null;
-            s_Active = new SceneData("Untitled", -1);
+            s_Active = new SceneData("Untitled");
             s_Loaded.Add(s_Active);
         }
 
@@ -75,7 +71,7 @@ namespace UnityEngine.SceneManagement
         internal static void MoveToDontDestroyOnLoad(GameObject go)
         {
             if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
-            if (s_DontDestroy == null) s_DontDestroy = new SceneData("DontDestroyOnLoad", -1);
+            if (s_DontDestroy == null) s_DontDestroy = new SceneData("DontDestroyOnLoad");
             RemoveRoot(go);
             AddRoot(go, s_DontDestroy);
         }
@@ -88,14 +84,12 @@ namespace UnityEngine.SceneManagement
             foreach (var a in pending) a();
         }
 
-        static string NameOf(int index) { return index >= 0 && index < s_Registered.Count ? s_Registered[index].Key : null; }
-
         static void Load(string name, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
                 foreach (var s in s_Loaded.ToArray()) Unload(s);
             int index = s_Registered.FindIndex(p => p.Key == name);
-            var scene = new SceneData(name, index);
+            var scene = new SceneData(name);
             s_Loaded.Add(scene);
             if (mode == LoadSceneMode.Single || s_Active == null) s_Active = scene;
             if (index < 0) return;
@@ -127,11 +121,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { s_Pending.Add(() => Load(sceneName, mode)); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -146,7 +136,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             var op = new AsyncOperation();

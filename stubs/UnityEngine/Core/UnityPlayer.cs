@@ -80,7 +80,7 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(c, null);
-                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException, c); }
         }
@@ -194,7 +194,7 @@ namespace UnityEngine
         // ---- coroutines
         internal enum Phase { Update, Fixed, EndOfFrame }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.m_GameObject.activeInHierarchy)
@@ -202,7 +202,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!", owner);
                 return null;
             }
-            var co = new Coroutine(owner, routine, methodName);
+            var co = new Coroutine(owner, routine);
             owner.m_Coroutines.Add(co);
             s_Coroutines.Add(co);
             Advance(co);
@@ -225,8 +225,6 @@ namespace UnityEngine
                 object y = e.Current;
                 if (y is IEnumerator nested) { co.m_Stack.Push(nested); continue; }
                 co.m_Wait = y;
-                if (y is WaitForSeconds ws) co.m_ResumeAt = Time.time + ws.m_Seconds;
-                else if (y is WaitForSecondsRealtime wr) co.m_ResumeAt = Time.unscaledTime + wr.m_Seconds;
                 co.m_WaitFrame = Time.frameCount;
                 return;
             }
@@ -238,8 +236,6 @@ namespace UnityEngine
             if (w is WaitForFixedUpdate) return phase == Phase.Fixed;
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
             if (phase != Phase.Update || co.m_WaitFrame == Time.frameCount) return false;
-            if (w is WaitForSeconds) return Time.time >= co.m_ResumeAt;
-            if (w is WaitForSecondsRealtime) return Time.unscaledTime >= co.m_ResumeAt;
             if (w is Coroutine c) return c.m_Done;
             if (w is AsyncOperation op) return op.isDone;
             return true;
@@ -255,7 +251,7 @@ namespace UnityEngine
     public static class Time
     {
         internal static bool s_InFixed;
-        static float s_DeltaTime, s_Time, s_UnscaledTime, s_FixedTime;
+        static float s_DeltaTime, s_Time, s_FixedTime;
         static int s_FrameCount;
 
         public static float timeScale { get; set; } = 1f;
@@ -263,13 +259,11 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return 0.02f; } }
         public static float time { get { return s_Time; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
-        public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
         public static int frameCount { get { return s_FrameCount; } }
 
         internal static void Reset()
         {
-            s_DeltaTime = s_Time = s_UnscaledTime = s_FixedTime = 0f;
+            s_DeltaTime = s_Time = s_FixedTime = 0f;
             s_FrameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -280,7 +274,6 @@ namespace UnityEngine
             s_FrameCount++;
             s_DeltaTime = 0.02f * timeScale;
             s_Time += s_DeltaTime;
-            s_UnscaledTime += 0.02f;
         }
 
         // One fixed step when scaled time has caught up with it (one per frame at timeScale 1, none when paused).
@@ -297,17 +290,14 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
-        internal readonly string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
-        internal float m_ResumeAt;
         internal int m_WaitFrame;
         internal bool m_Done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
-            m_Owner = owner; m_Root = root; m_MethodName = methodName;
+            m_Owner = owner;
             m_Stack.Push(root);
         }
 
@@ -319,18 +309,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
@@ -338,7 +316,6 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : allowSceneActivation ? 0f : 0.9f; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 }

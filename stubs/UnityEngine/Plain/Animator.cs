@@ -32,24 +32,17 @@ namespace UnityEngine
         }
 
         public float normalizedTime { get; private set; }
-        public float length { get { return 1f; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + stateName); } }
 
         public bool IsName(string name)
         {
             return stateName != null && (name == stateName || name == "Base Layer." + stateName);
         }
-
-        public bool IsTag(string tag) { return false; }
     }
 
     // Transitions are instant here, so there is never one in progress.
     public struct AnimatorTransitionInfo
     {
-        public float normalizedTime { get { return 0f; } }
         public bool IsName(string name) { return false; }
-        public bool IsUserName(string name) { return false; }
     }
 
     public class Animator : Behaviour
@@ -59,12 +52,9 @@ namespace UnityEngine
         private RuntimeAnimatorController controller;
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly HashSet<string> triggers = new HashSet<string>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         // Runtime state: a copy made by Instantiate starts afresh, as in Unity.
         [System.NonSerialized] private List<StateMachineBehaviour> behaviours;
         [System.NonSerialized] private string currentState;
-        [System.NonSerialized] private string pendingState;
         [System.NonSerialized] private float stateTime;
 
         public float speed { get; set; } = 1f;
@@ -77,22 +67,8 @@ namespace UnityEngine
 
         // Triggers are bools the transition that uses them sets back to false.
         public void SetTrigger(string name) { bools[name] = true; triggers.Add(name); }
-        public void ResetTrigger(string name) { bools[name] = false; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; bools.TryGetValue(name, out v); return v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; floats.TryGetValue(name, out v); return v; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; ints.TryGetValue(name, out v); return v; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { pendingState = stateName; }
-
-        public void Rebind()
-        {
-            bools.Clear(); triggers.Clear(); floats.Clear(); ints.Clear();
-            currentState = null; pendingState = null;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(currentState, stateTime);
@@ -114,13 +90,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (StateMachineBehaviour b in Behaviours()) if (b is T) found.Add((T)b);
             return found.ToArray();
-        }
-
-        public static int StringToHash(string name)
-        {
-            uint hash = 2166136261;
-            foreach (char c in name) hash = (hash ^ c) * 16777619;
-            return (int)hash;
         }
 
         // This animator's own copies of the controller's behaviours.
@@ -153,21 +122,12 @@ namespace UnityEngine
             if (controller == null) return;
             if (currentState == null && controller.states.Count > 0) Enter(controller.states[0]);
 
-            if (pendingState != null)
+            foreach (KeyValuePair<string, string> t in controller.transitions)
             {
-                string target = pendingState;
-                pendingState = null;
-                Switch(target);
-            }
-            else
-            {
-                foreach (KeyValuePair<string, string> t in controller.transitions)
-                {
-                    if (t.Value == currentState || !GetBool(t.Key)) continue;
-                    if (triggers.Contains(t.Key)) bools[t.Key] = false;
-                    Switch(t.Value);
-                    break;
-                }
+                if (t.Value == currentState || !GetBool(t.Key)) continue;
+                if (triggers.Contains(t.Key)) bools[t.Key] = false;
+                Switch(t.Value);
+                break;
             }
 
             if (currentState == null) return;

@@ -23,9 +23,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float time { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
@@ -73,11 +71,6 @@ namespace UnityEngine.Audio
         {
             parameters.TryGetValue(name, out value);
             return true;
-        }
-
-        public bool ClearFloat(string name)
-        {
-            return parameters.Remove(name);
         }
 
         // The group of that name, made on first demand.

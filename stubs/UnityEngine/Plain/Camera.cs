@@ -1,4 +1,4 @@
-// Stands in for Unity's Camera and Screen: plain values, with the viewport/screen/world conversions worked out from the camera's position, size and aspect (no rotation).
+// Stands in for Unity's Camera and Screen: plain values, with the viewport-to-world conversion worked out from the camera's position, size and aspect (no rotation).
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -10,10 +10,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public Rect pixelRect
@@ -21,25 +18,11 @@ namespace UnityEngine
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
         }
 
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
-
         // Width over height of the camera's part of the screen, unless set.
         public float aspect
         {
             get { return aspectValue > 0f ? aspectValue : pixelRect.width / pixelRect.height; }
             set { aspectValue = value; }
-        }
-
-        public void ResetAspect() { aspectValue = -1f; }
-
-        public static Camera main
-        {
-            get
-            {
-                GameObject go = GameObject.FindGameObjectWithTag("MainCamera");
-                return go != null ? go.GetComponent<Camera>() : null;
-            }
         }
 
         // Half the visible height at distance z in front of the camera.
@@ -55,29 +38,6 @@ namespace UnityEngine
             return new Vector3(origin.x + (position.x - 0.5f) * 2f * halfHeight * aspect,
                 origin.y + (position.y - 0.5f) * 2f * halfHeight,
                 origin.z + position.z);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 origin = transform.position;
-            float z = position.z - origin.z;
-            float halfHeight = HalfHeight(z);
-            return new Vector3((position.x - origin.x) / (2f * halfHeight * aspect) + 0.5f,
-                (position.y - origin.y) / (2f * halfHeight) + 0.5f,
-                z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Rect pixels = pixelRect;
-            return ViewportToWorldPoint(new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z));
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Rect pixels = pixelRect;
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(pixels.x + viewport.x * pixels.width, pixels.y + viewport.y * pixels.height, viewport.z);
         }
     }
 

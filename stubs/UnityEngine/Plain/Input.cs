@@ -1,4 +1,4 @@
-// Stands in for Unity's legacy Input manager and KeyCode: keys and axes hold what a test or the host sets (no device is read).
+// Stands in for Unity's legacy Input manager and KeyCode: keys hold what a test or the host sets (no device is read).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,33 +7,23 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
-        private static readonly Dictionary<KeyCode, int> upFrame = new Dictionary<KeyCode, int>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
 
-        public static bool anyKey { get { return held.Count > 0; } }
-
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { int f; return downFrame.TryGetValue(key, out f) && f == Time.frameCount; }
-        public static bool GetKeyUp(KeyCode key) { int f; return upFrame.TryGetValue(key, out f) && f == Time.frameCount; }
-        public static float GetAxis(string axisName) { float v; axes.TryGetValue(axisName, out v); return v; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-        // Stand-in only: press or release a key. GetKeyDown/GetKeyUp report it during the next frame run.
+        // Stand-in only: press or release a key. GetKeyDown reports it during the next frame run.
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed == held.Contains(key)) return;
             if (pressed) { held.Add(key); downFrame[key] = NextFrame(); }
-            else { held.Remove(key); upFrame[key] = NextFrame(); }
+            else held.Remove(key);
         }
-
-        // Stand-in only: the value GetAxis and GetAxisRaw return for that axis.
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
         public static void ResetInputAxes()
         {
-            held.Clear(); downFrame.Clear(); upFrame.Clear(); axes.Clear();
+            held.Clear(); downFrame.Clear();
             mousePosition = Vector3.zero;
         }
 

@@ -12,13 +12,10 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        private bool sleeping;
-
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool simulated { get; set; } = true;
         public RigidbodyType2D bodyType { get; set; }
@@ -41,26 +38,19 @@ namespace UnityEngine
         {
             if (bodyType != RigidbodyType2D.Dynamic || !simulated) return;
             velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
-            sleeping = false;
         }
 
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
             if (bodyType != RigidbodyType2D.Dynamic || !simulated) return;
             angularVelocity += torque / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
-            sleeping = false;
         }
 
-        public void WakeUp() { sleeping = false; }
-        public void Sleep() { sleeping = true; }
-        public bool IsSleeping() { return sleeping; }
-        public bool IsAwake() { return !sleeping; }
+        public void WakeUp() { }
     }
 
     public class PhysicsMaterial2D : Object
     {
-        public float friction { get; set; } = 0.4f;
-        public float bounciness { get; set; }
     }
 
     public class Collider2D : Behaviour
@@ -69,18 +59,11 @@ namespace UnityEngine
         public bool usedByEffector { get; set; }
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
-
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
     }
 
     public class EdgeCollider2D : Collider2D
@@ -93,48 +76,20 @@ namespace UnityEngine
             get { return (Vector2[])pointList.Clone(); }
             set { pointList = (Vector2[])value.Clone(); }
         }
-
-        public int pointCount { get { return pointList.Length; } }
     }
 
     public class PolygonCollider2D : Collider2D
     {
-        private List<Vector2[]> paths = new List<Vector2[]> { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
-
-        public int pathCount
-        {
-            get { return paths.Count; }
-            set
-            {
-                while (paths.Count < value) paths.Add(new Vector2[0]);
-                if (paths.Count > value) paths.RemoveRange(value, paths.Count - value);
-            }
-        }
-
-        public Vector2[] points { get { return GetPath(0); } set { SetPath(0, value); } }
-
-        public Vector2[] GetPath(int index) { return (Vector2[])paths[index].Clone(); }
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            if (index >= paths.Count) pathCount = index + 1;
-            paths[index] = (Vector2[])points.Clone();
-        }
     }
 
     public class Effector2D : Behaviour
     {
         public bool useColliderMask { get; set; } = true;
-        public int colliderMask { get; set; } = -1;
     }
 
     public class AreaEffector2D : Effector2D
     {
-        public float forceAngle { get; set; }
         public float forceMagnitude { get; set; }
-        public float forceVariation { get; set; }
-        public float drag { get; set; }
-        public float angularDrag { get; set; }
     }
 
     public class PlatformEffector2D : Effector2D
@@ -148,12 +103,8 @@ namespace UnityEngine
     {
         public Collider2D collider { get; private set; }
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
         public float fraction { get; set; }
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
         internal RaycastHit2D(Collider2D collider) : this() { this.collider = collider; }
 
@@ -162,38 +113,22 @@ namespace UnityEngine
 
     public struct ContactPoint2D
     {
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
     }
 
     // What a test hands to OnCollision*2D, as the engine would.
     public class Collision2D
     {
         public Collider2D collider { get; private set; }
-        public Collider2D otherCollider { get; private set; }
         public ContactPoint2D[] contacts { get; private set; }
-        public Vector2 relativeVelocity { get; set; }
 
         public Collision2D() { contacts = new ContactPoint2D[0]; }
 
-        public Collision2D(Collider2D collider, Collider2D otherCollider = null, params ContactPoint2D[] contacts)
-        {
-            this.collider = collider;
-            this.otherCollider = otherCollider;
-            this.contacts = contacts;
-        }
-
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
@@ -232,20 +167,10 @@ namespace UnityEngine
             return best;
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var pair = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
-            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            return ignoredLayers.Contains(layer1 < layer2 ? (layer1, layer2) : (layer2, layer1));
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
 
         internal static void ResetPlain()
         {
-            ignoredLayers.Clear();
             gravity = new Vector2(0f, -9.81f);
         }
     }

@@ -1,4 +1,4 @@
-// Stands in for Unity's renderers and art assets (Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, Material, Shader, Sprite, Texture, TextMesh, Font): plain state, nothing is drawn.
+// Stands in for Unity's renderers and art assets (Renderer, SpriteRenderer, MeshRenderer, MeshFilter, Mesh, Material, Sprite, TextMesh): plain state, nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -22,8 +22,6 @@ namespace UnityEngine
             set { layerID = value; layerName = SortingLayer.IDToName(value); }
         }
 
-        public Material sharedMaterial { get { return sharedMat; } set { sharedMat = value; } }
-
         public Material material
         {
             get { return sharedMat ?? (sharedMat = new Material()); }
@@ -37,8 +35,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         // The sprite's size scaled by the transform, centred on the transform (pivot ignored).
         public override Bounds bounds
@@ -61,7 +57,6 @@ namespace UnityEngine
     {
         private Mesh meshValue;
 
-        public Mesh sharedMesh { get { return meshValue; } set { meshValue = value; } }
         public Mesh mesh { get { return meshValue ?? (meshValue = new Mesh()); } set { meshValue = value; } }
     }
 
@@ -69,40 +64,14 @@ namespace UnityEngine
     {
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
     public class Material : Object
     {
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
-    }
-
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D() : this(100, 100) { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
     {
         // A blank placeholder: 100x100 pixels at 100 pixels per unit, i.e. one unit square, centred pivot.
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; } = new Rect(0, 0, 100, 100);
         public Vector2 pivot { get; private set; } = new Vector2(50, 50);
         public float pixelsPerUnit { get; private set; } = 100f;
@@ -116,16 +85,6 @@ namespace UnityEngine
                 return new Bounds(center, size);
             }
         }
-
-        // pivot is normalised, as in Unity.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-        }
-    }
-
-    public class Font : Object
-    {
     }
 
     public enum TextAlignment { Left, Center, Right }
@@ -139,9 +98,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public TextAlignment alignment { get; set; }
         public TextAnchor anchor { get; set; }
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public Font font { get; set; }
     }
 }
 
