@@ -1,3 +1,4 @@
+using static GameTest;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,13 +10,6 @@ using STATE = SpineEntity.STATE;
 // Enemy prefabs as the game's Resources hold them: the behaviours of the STATE mask, the "SpineGo" skeleton with the slots, animations and events the flows read.
 public static class Enemies
 {
-    public static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
     public static STATE Mask(params STATE[] states)
     {
         int mask = 0;

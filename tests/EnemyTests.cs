@@ -91,7 +91,7 @@ public class EnemyTests : GameTest
         Path(enemy, 3, 60);
         float normal = Moved(enemy, 50);
         GameObject view = new GameObject("PowerEffect");
-        Enemies.Child(view, "SpineGo", typeof(SkeletonAnimation));
+        GameTest.Child(view, "SpineGo", typeof(SkeletonAnimation));
         Resources.Register("Type/Effect", view);
         enemy.SetPrefabTransformation(view);
         enemy.EnableEffect(effect);

@@ -22,6 +22,14 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(1);
     }
 
+    // A named object under its parent, as a prefab or a scene holds it.
+    public static GameObject Child(GameObject parent, string name, params System.Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
     protected static void Frames(int n) { for (int i = 0; i < n; i++) UnityPlayer.Step(); }
 
     // What the game logged; a script's exception is logged by the frame loop, as Unity does, so a job's test checks there was none.

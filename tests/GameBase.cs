@@ -9,7 +9,7 @@ public static class GameBase
     public const string LevelName = "Bottom_1";
     public static readonly string[] Cameras = { "Main_Camera_Character", "Main_Camera_Character_J2" };
 
-    static GameObject C(GameObject parent, string name, params Type[] components) { return LevelData.Child(parent, name, components); }
+    static GameObject C(GameObject parent, string name, params Type[] components) { return GameTest.Child(parent, name, components); }
 
     public static void Register(string level = LevelName, bool background = false, Action<GameObject> data = null)
     {

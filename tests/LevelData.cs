@@ -1,3 +1,4 @@
+using static GameTest;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,13 +8,6 @@ public static class LevelData
 {
     public const string Skin = "T";
     public const string GroundEnemy = "Walker", FlyingEnemy = "Flyer";
-
-    public static GameObject Child(GameObject parent, string name, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
-    }
 
     static GameObject Prefab(string path, string name, params System.Type[] components)
     {

@@ -1,3 +1,4 @@
+using static GameTest;
 using System;
 using Spine.Unity;
 using Spine.Unity.Modules;
@@ -10,13 +11,6 @@ using UnityEngine.UI;
 public static class PlayerPrefab
 {
     public static readonly string[] SoundChannels = { "BodySound", "PWASound", "PWASoundCon", "PWJSound", "PWPSound", "PWUpInvincibility", "PWUpInvincibilityActivate", "PWShield", "PWUI", "EffectSound" };
-
-    public static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
-    }
 
     static SkeletonAnimation Spine(GameObject parent, string name)
     {

@@ -87,8 +87,8 @@ public class PlayerTests : GameTest
     {
         GameObject loot = new GameObject(name, typeof(Loot));
         loot.tag = tag;
-        PlayerPrefab.Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
-        GameObject trigger = PlayerPrefab.Child(loot, "ColliderLoot", typeof(BoxCollider2D));
+        GameTest.Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
+        GameObject trigger = GameTest.Child(loot, "ColliderLoot", typeof(BoxCollider2D));
         trigger.layer = LayerMask.NameToLayer("Loot");
         Frames(1);
         Send(player, "OnTriggerEnter2D", trigger.GetComponent<Collider2D>());
@@ -128,8 +128,8 @@ public class PlayerTests : GameTest
         Assert.False(manager.canBeHurted);
 
         GameObject loot = new GameObject("PowerUp", typeof(LootPowerUp));
-        PlayerPrefab.Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
-        PlayerPrefab.Child(loot, "Interact", typeof(BoxCollider2D), typeof(SquareExit));
+        GameTest.Child(loot, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
+        GameTest.Child(loot, "Interact", typeof(BoxCollider2D), typeof(SquareExit));
         loot.tag = InteractElement.LootPowerUp.ToString();
         loot.GetComponent<LootPowerUp>().powerUpType = TypePowerUp.C_Energy;
         Frames(30);
@@ -267,7 +267,7 @@ public class PlayerTests : GameTest
         Send(player, "OnTriggerEnter2D", EnemyAttack());
         manager.playersGlobalData.currentMoney = money;
         GameObject seller = new GameObject("SellerItem");
-        PlayerPrefab.Child(seller, "SpineGo", typeof(Spine.Unity.SkeletonAnimation)).GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.SetSkin("A_Speed");
+        GameTest.Child(seller, "SpineGo", typeof(Spine.Unity.SkeletonAnimation)).GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.SetSkin("A_Speed");
         int price = item == InteractElement.SellerItemPowerUp ? ChallengeDataContainer.GetCostObjectPowerUp(seller) : ChallengeDataContainer.GetCostObject(item);
         manager.CmdPlayerBuySomething(item, price, seller);
         Assert.Equal(counters, Counters());

@@ -1,3 +1,4 @@
+using static GameTest;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -39,13 +40,6 @@ public static class SoundTree
     }
 
     public static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
 
     static AudioSource Source(GameObject go, AudioMixer mixer, string group, string clip)
     {
