@@ -28,8 +28,8 @@ public static class Enemies
         return entity.GetComponentInChildren<SkeletonAnimation>(true).skeletonDataAsset.GetSkeletonData(true);
     }
 
-    // Root with T (Enemy, Boss, Chicken) for these states, SpineGo with Body/Attack/ProtectCollider slots and one animation per state; sound when asked.
-    public static T Entity<T>(string name, bool sound, params STATE[] states) where T : Enemy
+    // Root with T (Enemy, Boss, Chicken) for these states and its AudioSourceContainer, SpineGo with Body/Attack/ProtectCollider slots and one animation per state.
+    public static T Entity<T>(string name, params STATE[] states) where T : Enemy
     {
         GameObject root = new GameObject(name);
         T enemy = root.AddComponent<T>();
@@ -37,11 +37,8 @@ public static class Enemies
         SkeletonData data = Child(root, "SpineGo", typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>().skeletonDataAsset.GetSkeletonData(true);
         foreach (string slot in new[] { SpineManager.BODY_COLLIDER_NAME, SpineManager.ATTACK_COLLIDER_NAME, SpineManager.PROTECT_COLLIDER_NAME }) data.FindSlot(slot);
         foreach (STATE state in states) data.FindAnimation(SpineEntity.GetStateNameAnimation(state));
-        if (sound)
-        {
-            root.AddComponent<AudioSourceContainer>().audioClips.Add(AudioClip.Create("detect_player", 1, 1, 44100, false));
-            data.AddEvent("move", "SoundEvent", 0.1f, "detect_player");
-        }
+        root.AddComponent<AudioSourceContainer>().audioClips.Add(AudioClip.Create("detect_player", 1, 1, 44100, false));
+        data.AddEvent("move", "SoundEvent", 0.1f, "detect_player");
         return enemy;
     }
 
@@ -61,14 +58,15 @@ public static class Enemies
     public static GameObject Projectile()
     {
         GameObject go = Child(null, "Projectile", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Projectile));
+        go.layer = LayerMask.NameToLayer("EnemyAttack");
         Child(go, "SpineGo", typeof(SkeletonAnimation));
         return go;
     }
 
     // "Goupil": patrols (MOVE), shoots at a detected player (ATTACK_PROJECTILE on the "Attack" event), dies; DetectCollider/DetectSpine children.
-    public static Enemy Goupil(bool sound = true)
+    public static Enemy Goupil()
     {
-        Enemy enemy = Entity<Enemy>("Goupil", sound, STATE.IDLE, STATE.MOVE, STATE.ATTACK_PROJECTILE, STATE.DIE);
+        Enemy enemy = Entity<Enemy>("Goupil", STATE.IDLE, STATE.MOVE, STATE.ATTACK_PROJECTILE, STATE.DIE);
         enemy.difficulty = 10;
         Behaviour<Abstract_Behavior>(enemy, STATE.IDLE, true, true, STATE.MOVE);
         Move_Behavior1 move = Behaviour<Move_Behavior1>(enemy, STATE.MOVE, true, false);

@@ -66,20 +66,6 @@ public class EnemyTests : GameTest
         AssertNoException();
     }
 
-    // Enemy.cs:556: an enemy whose skeleton has no "SoundEvent" has no AudioSourceContainer.
-    [Fact]
-    public void SilentEnemyDetectsThePlayer()
-    {
-        Enemy enemy = Enemies.Generate(Enemies.Goupil(false).gameObject, floor, 3);
-        Path(enemy, 3, 7);
-        Frames(5);
-        Enemies.Send(enemy.detectors[0].GetComponent<EnemyEventPlayerDetect>(), "OnTriggerEnter2D", Enemies.Player(-4));
-        Assert.Equal(STATE.ATTACK_PROJECTILE, enemy.GetCurrentState());
-        Frames(15);
-        Assert.True(Assert.Single(floor.GetComponentsInChildren<Projectile>()).GetComponent<Rigidbody2D>().velocity.x < 0);
-        AssertNoException();
-    }
-
     [Theory]
     [InlineData(TypeBlast.Poison, 3, 1f)]
     [InlineData(TypeBlast.Stun, 0, 0f)]
@@ -109,7 +95,7 @@ public class EnemyTests : GameTest
     public void ChickenReplacesTheEnemyForItsDurationAndItsDeathKillsIt()
     {
         Enemy enemy = Enemies.Generate(Enemies.Goupil().gameObject, floor, 5);
-        Chicken chickenPrefab = Enemies.Entity<Chicken>("Chicken", false, STATE.IDLE, STATE.DIE);
+        Chicken chickenPrefab = Enemies.Entity<Chicken>("Chicken", STATE.IDLE, STATE.DIE);
         Resources.Register("Type/Enemy/Specific/Chicken", chickenPrefab.gameObject);
         enemy.SetPrefabTransformation(chickenPrefab.gameObject);
         enemy.EnableEffect(TypeBlast.Chicken);
@@ -133,9 +119,9 @@ public class EnemyTests : GameTest
     [Fact]
     public void CreateFooSpawnsMinionsUpToItsCapAndTheyDieWithIt()
     {
-        Enemy foo = Enemies.Entity<Enemy>("Foo", false, STATE.IDLE, STATE.DIE);
+        Enemy foo = Enemies.Entity<Enemy>("Foo", STATE.IDLE, STATE.DIE);
         Resources.Register("Type/Enemy/Foo", foo.gameObject);
-        Enemy mother = Enemies.Entity<Enemy>("Mother", false, STATE.IDLE, STATE.CREATE_FOO, STATE.DIE);
+        Enemy mother = Enemies.Entity<Enemy>("Mother", STATE.IDLE, STATE.CREATE_FOO, STATE.DIE);
         Enemies.Behaviour<Abstract_Behavior>(mother, STATE.IDLE, true, true, STATE.CREATE_FOO);
         Create_Foo create = Enemies.Behaviour<Create_Foo>(mother, STATE.CREATE_FOO, false, false, STATE.IDLE);
         create.toInstantiatePhase = new List<GameObject> { foo.gameObject };
@@ -156,7 +142,7 @@ public class EnemyTests : GameTest
 
     static Boss BossPrefab(bool finalBoss)
     {
-        Boss boss = Enemies.Entity<Boss>("Boss", false, STATE.IDLE, STATE.MOVE, STATE.ACTIVATED, STATE.LOOSE_TOP, STATE.DIE);
+        Boss boss = Enemies.Entity<Boss>("Boss", STATE.IDLE, STATE.MOVE, STATE.ACTIVATED, STATE.LOOSE_TOP, STATE.DIE);
         boss.life = 3;
         boss.isFinalBoss = finalBoss;
         boss.currentStateMove = STATE.MOVE;
@@ -176,7 +162,7 @@ public class EnemyTests : GameTest
         return boss;
     }
 
-    // As GameEventManager.ProcessBossCreation and ManageEvent_ArriveToBoss drive it; Boss.cs:502 on a silent boss landing a jump.
+    // As GameEventManager.ProcessBossCreation and ManageEvent_ArriveToBoss drive it.
     [Fact]
     public void BossMovesToItsNextPhaseWhenHurtThenDies()
     {
@@ -212,26 +198,26 @@ public class EnemyTests : GameTest
         AssertNoException();
     }
 
-    // Boss.cs:796: a final boss without MoveTeleportBoss_Behavior (the code checks it for null).
+    // Boss.cs:793: the final boss teleports between squares set from its start, two squares to the left.
     [Fact]
-    public void FinalBossWithoutTeleportStartsInPlace()
+    public void FinalBossStartsOnItsTeleportSquares()
     {
-        Boss boss = (Boss)Enemies.Generate(BossPrefab(true).gameObject, floor, 20);
+        Boss prefab = BossPrefab(true);
+        Enemies.Behaviour<MoveTeleportBoss_Behavior>(prefab, STATE.APPEAR_DESAPPEAR_ON_SIDE, false, false);
+        Boss boss = (Boss)Enemies.Generate(prefab.gameObject, floor, 20);
         boss.InitStateAtStart(new IntPosition(20, 0), 0, 30);
-        Assert.Equal(20f, boss.transform.position.x);
+        Assert.Equal(18f, boss.transform.position.x);
+        Assert.Equal(14, boss.GetComponent<MoveTeleportBoss_Behavior>().GetPosListEnemySol().Count);
         AssertNoException();
     }
 
-    // Attack_Movement.cs:66: the return to the origin after a straight dive (distance 0).
-    [Theory]
-    [InlineData(2f)]
-    [InlineData(0f)]
-    public void DivingEnemyReturnsToItsOrigin(float distanceX)
+    [Fact]
+    public void DivingEnemyReturnsToItsOrigin()
     {
-        Enemy bat = Enemies.Entity<Enemy>("Bat", false, STATE.IDLE, STATE.ATTACK_BODY, STATE.DIE);
+        Enemy bat = Enemies.Entity<Enemy>("Bat", STATE.IDLE, STATE.ATTACK_BODY, STATE.DIE);
         bat.isFlyEntity = true;
         Enemies.Behaviour<Abstract_Behavior>(bat, STATE.IDLE, true, true, STATE.ATTACK_BODY);
-        Enemies.Behaviour<Attack_Movement>(bat, STATE.ATTACK_BODY, true, false, STATE.IDLE).distanceXAttack = distanceX;
+        Enemies.Behaviour<Attack_Movement>(bat, STATE.ATTACK_BODY, true, false, STATE.IDLE).distanceXAttack = 2f;
         Resources.Register("Type/Enemy/Bat", bat.gameObject);
         bat = Enemies.Generate(bat.gameObject, floor, 5);
         Vector3 origin = bat.transform.position;

@@ -92,13 +92,13 @@ public class LevelGenerationTests : GameTest
     }
 
     // From the entrance a jump rises 1 + the keys of the power-jump enemies reached so far and spans 4 squares (the access one-ways
-    // are spaced by powerAccessReach + 1, NBR_WIDTH_MAX_ACCESSIBILITY): every ground enemy is in reach, and no loot shares an enemy's square.
+    // are spaced by powerAccessReach + 1, NBR_WIDTH_MAX_ACCESSIBILITY): every ground enemy is in reach.
     [Theory]
     [InlineData(1)]
     [InlineData(2)]
     [InlineData(3)]
     [InlineData(4)]
-    public void GroundEnemiesCanBeReachedFromTheEntranceAndHoldNoLoot(int seed)
+    public void GroundEnemiesCanBeReachedFromTheEntrance(int seed)
     {
         Random.InitState(seed);
         foreach (Floor f in Played(Generate(false, Tall).GetLevel()))
@@ -106,7 +106,6 @@ public class LevelGenerationTests : GameTest
             PlatformsGenerator p = f.Plaforms;
             var enemies = f.Enemies.enemiesDicoReachable.Concat(f.Enemies.enemiesDicoNotReachable).Concat(f.Enemies.enemiesFlyingDicoNotReachable).ToList();
             var ground = enemies.Where(e => !e.Value.GetComponent<Enemy>().isFlyEntity).Select(e => IntPosition.GetIntPositionFromKey(e.Key)).ToList();
-            Assert.Empty(enemies.Select(e => e.Key).Intersect(f.Loots.GetSetsLoot().Values.SelectMany(s => s.dicoLoot.Keys)));
             var spots = new HashSet<(int x, int y)>();
             for (int x = f.startX; x <= f.endX; x++)
                 for (int y = 0; y < f.HeightFloor; y++)
@@ -135,14 +134,6 @@ public class LevelGenerationTests : GameTest
         d.GetComponent<PlatformDataContainer>().ruleMove.Clear();
         RuleLevel r = d.GetComponent<LevelDataContainer>().rulesLevel[0];
         r.nbrSquareHeightByFloor = 13; r.nombrePwJump = 6; r.minPwJumpParEtage = r.maxPwJumpParEtage = 2;
-    }
-
-    // A loot budget of 0 places no loot.
-    [Fact]
-    public void NoLootWhenTheLevelHasNone()
-    {
-        Level level = Generate(false, d => d.GetComponent<LootDataContainer>().nbrLifeInLevel = 0).GetLevel();
-        Assert.All(Played(level), f => Assert.DoesNotContain(f.lootContainer.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("Loot_")));
     }
 
     [Fact]

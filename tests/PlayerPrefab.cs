@@ -45,7 +45,7 @@ public static class PlayerPrefab
     public static GameObject Build(string ground = "Ground")
     {
         GameObject root = new GameObject("RootPlayer");
-        GameObject player = Child(root, "Player", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        GameObject player = Child(root, "Character_Main", typeof(Rigidbody2D), typeof(BoxCollider2D));
         player.tag = "Player";
         player.layer = LayerMask.NameToLayer("Player");
 
@@ -97,7 +97,7 @@ public static class PlayerPrefab
         player.GetComponent<PlayerAttack>().prefabPowerPlant = plant;
         GameObject lootPrefab = new GameObject("LootPowerUp", typeof(LootPowerUp), typeof(AudioSourceContainer));
         Spine(Child(lootPrefab, "SpineContainer"), "SpineGo");
-        Child(lootPrefab, "Interact", typeof(BoxCollider2D), typeof(SquareExit));
+        Child(lootPrefab, "Interact", typeof(BoxCollider2D), typeof(SquareExit)).tag = InteractElement.LootPowerUp.ToString();
         Resources.Register("Player/LootPowerUp", lootPrefab);
         player.GetComponent<PlayerPowerUp>().prefabLootPowerUp = lootPrefab;
 

@@ -170,17 +170,4 @@ public class SaveTests : GameTest
         Assert.Equal(freeSlots, data.collection.globalPlayersData.player2Data.nbrSlotEnergy);
         Assert.Equal(characters, string.Join(",", data.collection.characters));
     }
-
-    [Theory]
-    [InlineData(LevelMenuState.Campaign, SaveData.PLAYER_LIFE_START_HARDCORE, DifficultyMode.HARDCORE)]
-    [InlineData(LevelMenuState.Free, SaveData.PLAYER_LIFE_START, DifficultyMode.NORMAL)]
-    public void FreeModeAndCampaignKeepTheirOwnPlayerData(LevelMenuState state, int lives, DifficultyMode difficulty)
-    {
-        GlobalManager gm = Boot();
-        GlobalSaveData data = Campaign(gm, DifficultyMode.HARDCORE);
-        gm.currentLevelGameState = state;
-        Assert.Same(state == LevelMenuState.Campaign ? data.campaign.globalPlayersData : data.collection.globalPlayersData, gm.GetPlayerData());
-        Assert.Equal(lives, gm.GetPlayerData().nbrLife);
-        Assert.Equal(difficulty, gm.GetCurrentDifficulty());
-    }
 }

@@ -380,13 +380,13 @@ public class Bullet : MonoBehaviour {
         switch (typeBullet)
         {
             case TypeBullet.Shuriken:
-                nameAudioSource = "PwUP_fire_shuriken";
+                nameAudioSource = "PwUP_fire_wave";
                 break;
             case TypeBullet.Laser:
-                nameAudioSource = "PwUP_fire_laser";
+                nameAudioSource = "PwUP_fire_shuriken";
                 break;
             case TypeBullet.Wave:
-                nameAudioSource = "PwUP_fire_wave";
+                nameAudioSource = "PwUP_fire_laser";
                 break;
         }
         if (typeBullet == TypeBullet.Laser)

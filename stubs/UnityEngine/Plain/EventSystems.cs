@@ -34,18 +34,14 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
 
-        // Calls the function on every active and enabled component of the object that handles T.
+        // Gathers the active and enabled components of the object that handle T, then calls the function on each of them.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             if (target == null) return false;
-            bool handled = false;
-            foreach (Component c in target.GetComponents<Component>())
-            {
-                if (!(c is T) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
-                functor((T)(object)c, eventData);
-                handled = true;
-            }
-            return handled;
+            List<Component> handlers = new List<Component>(target.GetComponents<Component>());
+            handlers.RemoveAll(c => !(c is T) || (c is Behaviour b && !b.isActiveAndEnabled));
+            foreach (Component c in handlers) functor((T)(object)c, eventData);
+            return handlers.Count > 0;
         }
     }
 

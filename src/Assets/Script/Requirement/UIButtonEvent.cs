@@ -2,7 +2,6 @@ using UnityEngine;
 
 public enum UIButtonEvent
 {
-    None,
     // Main Menu
     Start,
     StartCampaign,

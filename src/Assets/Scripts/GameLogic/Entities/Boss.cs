@@ -499,7 +499,7 @@ public class Boss : Enemy {
 
     void ProcessEnJumpMove()
     {
-        if (audioSourceContainer != null) audioSourceContainer.PlayAudioSource("Boss_Middle_jump_hurt_floor", true);
+        audioSourceContainer.PlayAudioSource("Boss_Middle_jump_hurt_floor", true);
 
         if(OnGameEvent != null)
         {
@@ -793,10 +793,10 @@ public class Boss : Enemy {
     private void InitMovementFinalBoss(IntPosition pos, List<IntPosition> posList)
     {
         MoveTeleportBoss_Behavior moveBehavior = GetComponent<MoveTeleportBoss_Behavior>();
+        moveBehavior.SetPosListEnemySol(posList);
+        moveBehavior.SetPosListEnemyFly(CreatePosFlyList(pos));
         if (moveBehavior != null)
         {
-            moveBehavior.SetPosListEnemySol(posList);
-            moveBehavior.SetPosListEnemyFly(CreatePosFlyList(pos));
             IntPosition nextPos = pos.GetCopyFromDirection(Direction.Left, 2,1);
             Vector3 newPos = transform.position;
             newPos.x -= 2;

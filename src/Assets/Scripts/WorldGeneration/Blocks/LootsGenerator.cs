@@ -39,7 +39,7 @@ public class LootsGenerator
         newlootDataContainer.InitRulesToGenerate(floor);
 
         floor.SuperBlocksManager.canForceResetUnlock = true;
-        while (currentFullFilled < newlootDataContainer.dicoNbrLootByFloor[floor.indexFloor])
+        while (currentFullFilled <= newlootDataContainer.dicoNbrLootByFloor[floor.indexFloor])
         {
             RuleLoot ruleGenerate = newlootDataContainer.GetRandomRuleByPriority();
             if (ruleGenerate != null)

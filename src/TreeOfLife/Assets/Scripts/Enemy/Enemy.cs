@@ -553,7 +553,7 @@ public class Enemy : SpineEntity
 							ProcessSpecificDetectBehavior(desiredState,detected);
 
 							if(!desiredState.IsInDetectState()){
-								if(audioSourceContainer != null) audioSourceContainer.PlayAudioSource("detect_player");
+								audioSourceContainer.PlayAudioSource("detect_player");
 								desiredState.SetAsDetectedPlayerState(true, script,OnEndDetectState);
 
 								//If not current set it

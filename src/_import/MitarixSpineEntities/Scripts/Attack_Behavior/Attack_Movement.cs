@@ -63,8 +63,7 @@ public class Attack_Movement : Abstract_Behavior {
         intermediaryPoint.x = endPoint.x;
         intermediaryPoint.y = endPoint.y + 1f;
 
-        float distance = Vector2.Distance(startPoint, endPoint);
-        float percenDecreaseSpeed = distance != 0 ? currentSpeedReturnStart / distance : 0;
+        float percenDecreaseSpeed = currentSpeedReturnStart / Vector2.Distance(startPoint, endPoint);
         currentSpeedReturnStart = percenDecreaseSpeed != 0 ? (currentSpeedReturnStart / percenDecreaseSpeed) : currentSpeedReturnStart;
         currentSpeedReturnStart *= speedReturnStart;
 

@@ -88,7 +88,6 @@ public class EnemiesGenerator
                 pixelLockOnSide = moveBehav.nbrMaxMove/2;
             }
         }
-        floor.SuperBlocksManager.SetPlaceNotValid(position, RuleObject.Loot);
         LockAroundEnemy (position, enemyScript.isFlyEntity ? RuleObject.EnemyAir : RuleObject.EnemySol, pixelLockOnSide);
         return secudeCheckKeyName;
     }
