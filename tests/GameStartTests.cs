@@ -46,7 +46,11 @@ public class GameStartTests : GameTest
         Assert.Equal(new Rect(0f, 0f, 0.5f, 1f), camera1.rect);
         Assert.Equal(new Rect(0.5f, 0f, 0.5f, 1f), camera2.rect);
         Assert.True(camera2.enabled && camera2.gameObject.activeSelf);
-        Assert.Equal(6f, camera1.orthographicSize);
+        Assert.Equal((6f, 6f), (camera1.orthographicSize, camera2.orthographicSize));
+        int uiPlayer2 = LayerMask.NameToLayer("UIPlayer2");
+        Assert.Equal(0, camera1.cullingMask & (1 << uiPlayer2));
+        Transform background2 = camera2.GetComponentInChildren<ParallaxManager>().backGroundsParallax[0].backGroundContainer;
+        Assert.All(background2.GetComponentsInChildren<Transform>(true), t => Assert.Equal(uiPlayer2, t.gameObject.layer));
 
         Transform layer = GameObject.Find("RootCamera").transform.Find("Layer");
         Vector3 layerStart = layer.position, cameraStart = camera1.transform.position;

@@ -64,6 +64,7 @@ public class MenuTests : GameTest
 
             Press("Options", "MenuButton");
             Assert.Equal("Language", Selected());
+            Assert.Equal("Validated", GameObject.Find("RootSound").GetComponent<SoundManager>().GetUIButtonSouce(SoundManager.TypeSound.UIButton).lastOneShot.name);
             Submit();
             Assert.Equal("ENGLISH", GameObject.Find("buttonLanguage").GetComponent<Text>().text);
             for (int i = 0; i < 6; i++) Press("Sound");

@@ -35,15 +35,6 @@ public static class Menus
         go.AddComponent<Animator>().runtimeAnimatorController = c;
     }
 
-    static void Sound(GameObject parent)
-    {
-        GameObject root = G("RootSound", parent, typeof(SoundManager));
-        root.GetComponent<SoundManager>().master = new AudioMixer();
-        GameObject music = G("Music", root), fx = G("Sound Effect", root);
-        foreach (SoundManager.TypeMusic m in Enum.GetValues(typeof(SoundManager.TypeMusic))) G(m.ToString(), music, typeof(AudioSource));
-        foreach (SoundManager.TypeSound s in Enum.GetValues(typeof(SoundManager.TypeSound))) G(s.ToString(), fx, typeof(AudioSource), typeof(AudioSourceContainer));
-    }
-
     static void EventSystemRoot() { G("EventSystem", null, typeof(EventSystem), typeof(InControlInputModule)); }
 
     static GameObject PopUp(GameObject parent)
@@ -73,7 +64,7 @@ public static class Menus
         GameObject splash = G("SplashScreen", root);
         Anim(splash, "Show,Hidden", "HIDE:Hidden", typeof(StateItemBehavior));
         G("Logo", splash, typeof(SkeletonGraphic));
-        Sound(root);
+        SoundTree.Build(root.transform);
 
         GameObject interact = G("MainMenuInteract", G("UIMainMenuInteractCanvas", root, typeof(Canvas)));
         GameObject start = G("StartButton", interact, typeof(InputGamePadForce), typeof(CanvasGroup));
@@ -106,7 +97,7 @@ public static class Menus
     {
         EventSystemRoot();
         GameObject root = G("UIRoot", null);
-        Sound(root);
+        SoundTree.Build(root.transform);
         GameObject menu = G("UILevelMenu", root, typeof(Canvas));
         GameObject mode = G("ModeMenu", menu);
         G("ModeCampaignContainer", mode); G("ModeFreeContainer", mode);

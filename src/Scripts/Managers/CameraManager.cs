@@ -46,11 +46,13 @@ public class CameraManager : MonoBehaviour {
 	}
 	
 	#region Limits
+	//debut d'un niveau : taille par defaut (avant les proprietes coop ou tutoriel) et limites du niveau
 	public void SetTopRightCorner(Vector2 corner)
 	{
 		topRightCorner = corner;
 		foreach(CameraController controller in cameras.Values)
 		{
+			controller.ResetSize();
 			controller.SetLimits(new Vector2(-0.5f, -0.5f), GetLevelLimitMax());
 		}
 	}

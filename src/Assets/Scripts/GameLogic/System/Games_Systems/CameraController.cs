@@ -33,7 +33,6 @@ public class CameraController : MonoBehaviour
     public void InitOnCharacter(PlayerManager player, GameObject backgroundPrefab)
     {
         playerManager = player;
-        GetCamera().orthographicSize = defaultSize;
 
         if (background != null)
         {
@@ -55,6 +54,11 @@ public class CameraController : MonoBehaviour
         GetCamera().orthographicSize = size;
     }
 
+    public void ResetSize()
+    {
+        GetCamera().orthographicSize = defaultSize;
+    }
+
     public void CalculateDistanceToDisplay()
     {
         Camera cam = GetCamera();
@@ -64,11 +68,6 @@ public class CameraController : MonoBehaviour
     public void SetLimits(Vector2 min, Vector2 max)
     {
         limitMin = min;
-        limitMax = max;
-    }
-
-    public void SetLimitMax(Vector2 max)
-    {
         limitMax = max;
     }
 
@@ -129,6 +128,11 @@ public class CameraController : MonoBehaviour
         if (background != null)
         {
             HelperGO.SetLayerRecursivly(layer, background);
+            //les fonds sortis de la camera par ParallaxBackground.Init
+            foreach (ParallaxBackground bg in parallaxManager.backGroundsParallax)
+            {
+                HelperGO.SetLayerRecursivly(layer, bg.backGroundContainer.gameObject);
+            }
         }
     }
 

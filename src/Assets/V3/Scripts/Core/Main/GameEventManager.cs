@@ -522,7 +522,7 @@ public class GameEventManager
     {
        if (door != null)
         {
-            SquareExit childSecretDoor = door.GetComponentInChildren<SquareExit>();
+            SquareExit childSecretDoor = door.GetComponentInChildren<SquareExit>(true);
             if (player2Manager == null)
             {
                 childSecretDoor.InitSquareExit(player1Manager.UpdateState);
