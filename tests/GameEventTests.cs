@@ -114,6 +114,27 @@ public class GameEventTests : GameTest
         AssertNoException();
     }
 
+    // A challenge of floor 1 rewarded by a secret door: its room is a floor hidden until the player takes the door (Level.canUndisplay).
+    [Fact]
+    public void CompletedChallengeOpensASecretDoorToItsTimedRoom()
+    {
+        StartLevel();
+        Challenge challenge = level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>().Select(p => p.GetChallenge()).First(c => c.GetChallengeReward() == TypeReward.SecretDoor);
+        foreach (ChallengeObjectProperties loot in level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>().Where(p => p.GetChallenge() == challenge).ToList()) Loot(loot.gameObject);
+        Assert.True(challenge.isCompleted);
+        AssertNoException();
+        SecretDoor door = level.floorDictionnary[1].lootContainer.GetComponentInChildren<SecretDoor>();
+        Frames(30);
+        Interact(door.GetComponentInChildren<SquareExit>().gameObject);
+        Frames(120);
+        Assert.Equal(GameManager.GAME_STATE.IN_CHALLENGE, game.currentGameState);
+        SecretDoor roomDoor = door.GetChallengeDoor().GetComponent<SecretDoor>();
+        Assert.True(level.floorDictionnary[roomDoor.indexFloor].floorGO.activeSelf);
+        Assert.Equal(roomDoor.indexFloor, player.playerData.currentFloor);
+        Assert.True(GameObject.Find("TimerContainer").activeSelf);
+        AssertNoException();
+    }
+
     // Quitting from the die screen keeps the lives left (SaveState.Continue), from the game over screen the level's gains (SaveState.Win),
     // and a campaign's game over sends it back to its checkpoint (none in HARDCORE); a free level leaves the campaign where it is.
     [Theory]

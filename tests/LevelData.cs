@@ -137,6 +137,7 @@ public static class LevelData
                 if (r.ToString().StartsWith("Loot") && r != TypeReward.LootPieceOfLife) LootPrefab(r);
             SellerPrefabs();
             SecretSquarePrefab(Resources.Load<GameObject>("Challenge/" + ChallengeObject.HiddenObject));
+            SecretDoorPrefab(Resources.Load<GameObject>("Challenge/" + ChallengeObject.SecretDoor));
         }
     }
 
@@ -176,6 +177,17 @@ public static class LevelData
         GameObject trigger = Child(square, SpineManager.BODY_COLLIDER_NAME, typeof(BoxCollider2D));
         trigger.tag = "SecretSquare";
         trigger.layer = LayerMask.NameToLayer("Loot");
+    }
+
+    // A challenge door (SecretDoor): its "DoorEnter" and "DoorFalling" colliders, the interact square tagged SecretDoor, its sounds.
+    static void SecretDoorPrefab(GameObject door)
+    {
+        door.AddComponent<SecretDoor>();
+        Child(door, "SpineGo", typeof(Spine.Unity.SkeletonAnimation));
+        Child(door, "DoorEnter", typeof(BoxCollider2D));
+        Child(door, "DoorFalling", typeof(BoxCollider2D));
+        Square(door, "SquareExit", InteractElement.SecretDoor);
+        PlayerPrefab.Channel(door, "Sound", "appear", "start", "end_timer", "fail");
     }
 
     static void EnemyPrefab(string name, float difficulty, bool flying)
