@@ -192,7 +192,7 @@ public static class LevelData
 
     static void EnemyPrefab(string name, float difficulty, bool flying)
     {
-        Enemy enemy = Prefab("Type/Enemy/" + name, name, typeof(Enemy)).GetComponent<Enemy>();
+        Enemy enemy = Prefab("Type/Enemy/" + name, name, typeof(Enemy), typeof(AudioSourceContainer)).GetComponent<Enemy>();
         Child(enemy.gameObject, "SpineGo", typeof(Spine.Unity.SkeletonAnimation), typeof(MeshRenderer));
         enemy.difficulty = difficulty;
         enemy.isFlyEntity = flying;
