@@ -3,12 +3,10 @@ namespace InControl
 {
     public enum InputControlType
     {
-        None,
-        LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight, LeftStickButton,
-        RightStickUp, RightStickDown, RightStickLeft, RightStickRight, RightStickButton,
-        DPadUp, DPadDown, DPadLeft, DPadRight,
-        LeftTrigger, RightTrigger, LeftBumper, RightBumper,
+        LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight,
+        DPadUp, DPadLeft, DPadRight,
+        LeftTrigger, RightTrigger,
         Action1, Action2, Action3, Action4,
-        Back, Start, Select, Menu, Options, Command
+        Command
     }
 }

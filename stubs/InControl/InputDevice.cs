@@ -18,7 +18,6 @@ namespace InControl
         }
 
         public string Name { get; protected set; }
-        public bool IsAttached { get; internal set; }
 
         // Stand-in only: holds a control at this value until set again; seen from the device's next frame.
         public void SetControl(InputControlType control, float value)
@@ -36,8 +35,6 @@ namespace InControl
             }
             return inputControl;
         }
-
-        public InputControl Command { get { return GetControl(InputControlType.Command); } }
 
         internal float RawValue(InputControlType control)
         {

@@ -25,7 +25,6 @@ namespace InControl
             if (devices.Contains(device))
                 return;
             devices.Add(device);
-            device.IsAttached = true;
             if (OnDeviceAttached != null)
                 OnDeviceAttached(device);
         }

@@ -8,12 +8,10 @@ namespace InControl
         private List<BindingSource> defaultBindings = new List<BindingSource>();
         private List<BindingSource> bindings = new List<BindingSource>();
 
-        public string Name { get; private set; }
         public PlayerActionSet Owner { get; private set; }
 
         public PlayerAction(string name, PlayerActionSet owner)
         {
-            Name = name;
             Owner = owner;
             owner.AddPlayerAction(this);
         }

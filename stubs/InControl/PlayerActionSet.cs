@@ -10,14 +10,8 @@ namespace InControl
         private List<PlayerOneAxisAction> oneAxisActions = new List<PlayerOneAxisAction>();
         private int lastFrame = -1;
 
-        protected PlayerActionSet()
-        {
-            Enabled = true;
-        }
-
         // The device the device bindings read; null reads InputManager.ActiveDevice.
         public InputDevice Device { get; set; }
-        public bool Enabled { get; set; }
 
         public InputDevice ActiveDevice { get { return Device ?? InputManager.ActiveDevice; } }
 
@@ -59,7 +53,7 @@ namespace InControl
 
             InputDevice device = ActiveDevice;
             foreach (PlayerAction action in actions)
-                action.Commit(Enabled ? action.ReadValue(device) : 0f);
+                action.Commit(action.ReadValue(device));
             foreach (PlayerOneAxisAction axis in oneAxisActions)
                 axis.Commit(axis.positiveAction.CommittedValue - axis.negativeAction.CommittedValue);
         }

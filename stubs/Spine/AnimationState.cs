@@ -1,4 +1,4 @@
-// Stand-in for spine-csharp's pre-3.5 AnimationState and TrackEntry: tracks, queued entries, and the Start/End/Event/Complete delegates, advanced by the owner's Update.
+// Stand-in for spine-csharp's pre-3.5 AnimationState and TrackEntry: tracks, queued entries, and the End/Event/Complete delegates, advanced by the owner's Update.
 using System.Collections.Generic;
 
 namespace Spine
@@ -9,7 +9,6 @@ namespace Spine
         public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
         public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
-        public event StartEndDelegate Start;
         public event StartEndDelegate End;
         public event EventDelegate Event;
         public event CompleteDelegate Complete;
@@ -35,7 +34,7 @@ namespace Spine
             return SetAnimation(trackIndex, data.FindAnimation(animationName), loop);
         }
 
-        // Replaces the track's entry and its queue: End for the replaced entry, then Start.
+        // Replaces the track's entry and its queue: End for the replaced entry.
         public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
         {
             TrackEntry current = GetCurrent(trackIndex);
@@ -141,7 +140,6 @@ namespace Spine
             }
             while (tracks.Count <= index) tracks.Add(null);
             tracks[index] = entry;
-            if (Start != null) Start(this, index);
         }
 
         private void RaiseEnd(TrackEntry entry, int index)
@@ -161,7 +159,6 @@ namespace Spine
         internal bool ended;
 
         public Animation Animation { get { return animation; } set { animation = value; } }
-        public bool Loop { get { return loop; } set { loop = value; } }
         public float TimeScale { get { return timeScale; } set { timeScale = value; } }
 
         public TrackEntry(Animation animation, bool loop)

@@ -14,15 +14,8 @@ namespace Spine.Unity.Modules
 
     public class SkeletonUtilitySubmeshRenderer : MonoBehaviour
     {
-        public MeshRenderer parentRenderer;
-        public Mesh mesh;
-        public Material material;
-
         public void SetMesh(MeshRenderer parentRenderer, Mesh mesh, Material mat)
         {
-            this.parentRenderer = parentRenderer;
-            this.mesh = mesh;
-            material = mat;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for spine-csharp's Skeleton, Slot, Bone and Attachment: the runtime state of a placeholder skeleton (bones sit at its origin, no mesh).
+// Stand-in for spine-csharp's Skeleton, Slot and Bone: the runtime state of a placeholder skeleton (bones sit at its origin, no mesh).
 namespace Spine
 {
     public class Skeleton
@@ -10,7 +10,6 @@ namespace Spine
         public float r = 1, g = 1, b = 1, a = 1;
 
         public SkeletonData Data { get { return data; } }
-        public Skin Skin { get { return skin; } set { skin = value; } }
         public float R { get { return r; } set { r = value; } }
         public float G { get { return g; } set { g = value; } }
         public float B { get { return b; } set { b = value; } }
@@ -60,12 +59,11 @@ namespace Spine
 
         public void SetAttachment(string slotName, string attachmentName)
         {
-            FindSlot(slotName).attachment = attachmentName == null ? null : new Attachment(attachmentName);
+            FindSlot(slotName);
         }
 
         public void SetToSetupPose()
         {
-            foreach (Slot slot in slots) slot.attachment = null;
         }
 
         public void UpdateWorldTransform()
@@ -77,7 +75,6 @@ namespace Spine
     {
         public SlotData data;
         public Bone bone;
-        public Attachment attachment;
 
         public SlotData Data { get { return data; } }
         public Bone Bone { get { return bone; } }
@@ -95,12 +92,5 @@ namespace Spine
         public BoneData Data { get { return data; } }
 
         public Bone(BoneData data) { this.data = data; }
-    }
-
-    public class Attachment
-    {
-        public string name;
-
-        public Attachment(string name) { this.name = name; }
     }
 }

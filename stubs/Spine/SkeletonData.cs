@@ -155,14 +155,12 @@ namespace Spine
     public class Event
     {
         public EventData data;
-        public float time;
 
         public EventData Data { get { return data; } }
         public string String { get; set; }
 
         public Event(float time, EventData data)
         {
-            this.time = time;
             this.data = data;
         }
     }

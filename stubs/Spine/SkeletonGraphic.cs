@@ -7,9 +7,6 @@ namespace Spine.Unity
     public class SkeletonGraphic : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName = "default";
-        public string startingAnimation;
-        public bool startingLoop;
         public float timeScale = 1;
         [NonSerialized] private Skeleton skeleton;
         [NonSerialized] private AnimationState state;
@@ -29,9 +26,7 @@ namespace Spine.Unity
             if (skeletonDataAsset == null) skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
             skeleton = new Skeleton(data);
-            if (!string.IsNullOrEmpty(initialSkinName) && initialSkinName != "default") skeleton.SetSkin(initialSkinName);
             state = new AnimationState(data);
-            if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
         }
 
         public virtual void Update()

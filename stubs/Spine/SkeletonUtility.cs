@@ -80,18 +80,13 @@ namespace Spine.Unity
         {
             GameObject go = new GameObject(bone.Data.Name);
             go.transform.SetParent(parent, false);
-            SkeletonUtilityBone utilityBone = go.AddComponent<SkeletonUtilityBone>();
-            utilityBone.boneName = bone.Data.Name;
-            utilityBone.mode = mode;
+            go.AddComponent<SkeletonUtilityBone>();
             return go;
         }
     }
 
     public class SkeletonUtilityBone : MonoBehaviour
     {
-        public enum Mode { Follow, Override }
-
-        public string boneName;
-        public Mode mode;
+        public enum Mode { Follow }
     }
 }

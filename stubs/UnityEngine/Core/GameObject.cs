@@ -16,7 +16,6 @@ namespace UnityEngine
         internal bool m_IsAsset;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {

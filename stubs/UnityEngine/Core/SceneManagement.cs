@@ -125,14 +125,11 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
-            Action run = null;
-            run = () =>
+            s_Pending.Add(() =>
             {
-                if (!op.allowSceneActivation) { s_Pending.Add(run); return; }
                 Load(sceneName, mode);
                 op.m_Done = true;
-            };
-            s_Pending.Add(run);
+            });
             return op;
         }
 

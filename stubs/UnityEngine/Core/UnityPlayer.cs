@@ -316,6 +316,5 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone { get { return m_Done; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -25,13 +25,10 @@ namespace UnityEngine
     {
         private string stateName;
 
-        internal AnimatorStateInfo(string stateName, float normalizedTime)
+        internal AnimatorStateInfo(string stateName)
         {
             this.stateName = stateName;
-            this.normalizedTime = normalizedTime;
         }
-
-        public float normalizedTime { get; private set; }
 
         public bool IsName(string name)
         {
@@ -55,7 +52,6 @@ namespace UnityEngine
         // Runtime state: a copy made by Instantiate starts afresh, as in Unity.
         [System.NonSerialized] private List<StateMachineBehaviour> behaviours;
         [System.NonSerialized] private string currentState;
-        [System.NonSerialized] private float stateTime;
 
         public float speed { get; set; } = 1f;
 
@@ -71,7 +67,7 @@ namespace UnityEngine
         public bool GetBool(string name) { bool v; bools.TryGetValue(name, out v); return v; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(currentState, stateTime);
+            return new AnimatorStateInfo(currentState);
         }
 
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
@@ -131,7 +127,6 @@ namespace UnityEngine
             }
 
             if (currentState == null) return;
-            stateTime += Time.deltaTime * speed;
             foreach (StateMachineBehaviour b in Behaviours().ToArray())
                 b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
         }
@@ -149,7 +144,6 @@ namespace UnityEngine
         private void Enter(string state)
         {
             currentState = state;
-            stateTime = 0f;
             AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
             foreach (StateMachineBehaviour b in Behaviours().ToArray()) b.OnStateEnter(this, info, 0);
         }

@@ -7,13 +7,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length { get { return (float)samples / frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -24,7 +23,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public bool isPlaying { get; private set; }
@@ -33,18 +31,16 @@ namespace UnityEngine
         public float playDelay { get; private set; }
         public AudioClip lastOneShot { get; private set; }
 
-        public void Play() { isPlaying = true; isPaused = false; playDelay = 0f; time = 0f; }
+        public void Play() { isPlaying = true; isPaused = false; playDelay = 0f; }
         public void PlayDelayed(float delay) { Play(); playDelay = delay; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { lastOneShot = clip; }
-        public void Stop() { isPlaying = false; isPaused = false; time = 0f; }
+        public void Stop() { isPlaying = false; isPaused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void UnPause() { if (isPaused) { isPlaying = true; isPaused = false; } }
     }
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
         // A 2D project makes its cameras orthographic.
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -25,16 +24,10 @@ namespace UnityEngine
             set { aspectValue = value; }
         }
 
-        // Half the visible height at distance z in front of the camera.
-        private float HalfHeight(float z)
-        {
-            return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector3 origin = transform.position;
-            float halfHeight = HalfHeight(position.z);
+            float halfHeight = orthographicSize;
             return new Vector3(origin.x + (position.x - 0.5f) * 2f * halfHeight * aspect,
                 origin.y + (position.y - 0.5f) * 2f * halfHeight,
                 origin.z + position.z);
@@ -43,15 +36,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 }

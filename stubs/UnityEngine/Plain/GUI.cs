@@ -6,7 +6,6 @@ namespace UnityEngine
         // Stand-in only: the texts labelled during this frame's OnGUI pass.
         public static readonly System.Collections.Generic.List<string> drawnLabels = new System.Collections.Generic.List<string>();
 
-        public static void Label(Rect position, string text) { drawnLabels.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { drawnLabels.Add(text); }
     }
 

@@ -5,10 +5,10 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
     [System.Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { FreezeRotation = 4 }
 
     public class Rigidbody2D : Component
     {
@@ -103,25 +103,16 @@ namespace UnityEngine
     {
         public Collider2D collider { get; private set; }
         public Vector2 point { get; set; }
-        public float distance { get; set; }
-        public float fraction { get; set; }
 
         internal RaycastHit2D(Collider2D collider) : this() { this.collider = collider; }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
-    public struct ContactPoint2D
-    {
-    }
-
     // What a test hands to OnCollision*2D, as the engine would.
     public class Collision2D
     {
         public Collider2D collider { get; private set; }
-        public ContactPoint2D[] contacts { get; private set; }
-
-        public Collision2D() { contacts = new ContactPoint2D[0]; }
 
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
@@ -129,8 +120,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         // The nearest enabled BoxCollider2D (on a layer of the mask) the segment crosses, as an axis-aligned box.
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
@@ -160,7 +149,7 @@ namespace UnityEngine
                     if (t0 <= t1 && t0 < bestT)
                     {
                         bestT = t0;
-                        best = new RaycastHit2D(box) { point = start + d * t0, fraction = t0, distance = d.magnitude * t0 };
+                        best = new RaycastHit2D(box) { point = start + d * t0 };
                     }
                 }
             }
@@ -168,10 +157,5 @@ namespace UnityEngine
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
-
-        internal static void ResetPlain()
-        {
-            gravity = new Vector2(0f, -9.81f);
-        }
     }
 }

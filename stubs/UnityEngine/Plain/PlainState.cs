@@ -1,4 +1,4 @@
-// Stand-in only: puts the plain parts' static values (input, event systems, animators, physics settings, screen, listener) back to their start, for UnityPlayer.Reset.
+// Stand-in only: puts the plain parts' static values (input, event systems, animators, gizmos) back to their start, for UnityPlayer.Reset.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -10,10 +10,6 @@ namespace UnityEngine
             Input.ResetInputAxes();
             EventSystem.ResetPlain();
             Animator.ResetPlain();
-            Physics2D.ResetPlain();
-            Screen.SetResolution(1920, 1080, true);
-            AudioListener.volume = 1f;
-            AudioListener.pause = false;
             Gizmos.color = Color.white;
         }
     }

@@ -89,7 +89,7 @@ namespace UnityEngine
 
     public enum TextAlignment { Left, Center, Right }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, MiddleCenter, LowerRight }
 
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
@@ -101,6 +101,7 @@ namespace UnityEngine
     }
 }
 
+// No script uses ShadowCastingMode; it keeps AbstractSpineController.cs's `using UnityEngine.Rendering;` valid.
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
