@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -67,6 +68,9 @@ public class GameStartTests : GameTest
             AssertWithinFloor(camera1, level, 1, x, -1000f);
             AssertWithinFloor(camera2, level, 1, -x, -1000f);
         }
+        game.RegenerateWorld();
+        Frames(1);
+        Assert.Equal(2, GameObject.Find("RootCamera").transform.Cast<Transform>().Count(t => t.name == "Layer"));
 
         game.currentGameState = GameManager.GAME_STATE.IN_BOSS;
         Vector3 origin = camera1.transform.position;

@@ -36,6 +36,11 @@ public class CameraController : MonoBehaviour
 
         if (background != null)
         {
+            //les fonds sortis de la camera par ParallaxBackground.Init
+            foreach (ParallaxBackground bg in parallaxManager.backGroundsParallax)
+            {
+                Destroy(bg.backGroundContainer.gameObject);
+            }
             Destroy(background);
         }
         background = null;
