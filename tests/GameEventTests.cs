@@ -119,8 +119,9 @@ public class GameEventTests : GameTest
     public void CompletedChallengeOpensASecretDoorToItsTimedRoom()
     {
         StartLevel();
-        Challenge challenge = level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>().Select(p => p.GetChallenge()).First(c => c.GetChallengeReward() == TypeReward.SecretDoor);
-        foreach (ChallengeObjectProperties loot in level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>().Where(p => p.GetChallenge() == challenge).ToList()) Loot(loot.gameObject);
+        ChallengeObjectProperties[] objects = level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>();
+        Challenge challenge = objects.Select(p => p.GetChallenge()).First(c => c.GetChallengeReward() == TypeReward.SecretDoor);
+        foreach (ChallengeObjectProperties loot in objects.Where(p => p.GetChallenge() == challenge)) Loot(loot.gameObject);
         Assert.True(challenge.isCompleted);
         AssertNoException();
         SecretDoor door = level.floorDictionnary[1].lootContainer.GetComponentInChildren<SecretDoor>();

@@ -3,7 +3,6 @@ using System;
 using InControl;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

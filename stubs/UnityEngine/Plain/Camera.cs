@@ -27,9 +27,8 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             Vector3 origin = transform.position;
-            float halfHeight = orthographicSize;
-            return new Vector3(origin.x + (position.x - 0.5f) * 2f * halfHeight * aspect,
-                origin.y + (position.y - 0.5f) * 2f * halfHeight,
+            return new Vector3(origin.x + (position.x - 0.5f) * 2f * orthographicSize * aspect,
+                origin.y + (position.y - 0.5f) * 2f * orthographicSize,
                 origin.z + position.z);
         }
     }

@@ -36,12 +36,10 @@ public class CameraController : MonoBehaviour
 
         if (background != null)
         {
-            //les fonds sortis de la camera par ParallaxBackground.Init
-            foreach (ParallaxBackground bg in parallaxManager.backGroundsParallax)
+            foreach (GameObject part in GetBackgroundParts())
             {
-                Destroy(bg.backGroundContainer.gameObject);
+                Destroy(part);
             }
-            Destroy(background);
         }
         background = null;
         parallaxManager = null;
@@ -132,13 +130,22 @@ public class CameraController : MonoBehaviour
     {
         if (background != null)
         {
-            HelperGO.SetLayerRecursivly(layer, background);
-            //les fonds sortis de la camera par ParallaxBackground.Init
-            foreach (ParallaxBackground bg in parallaxManager.backGroundsParallax)
+            foreach (GameObject part in GetBackgroundParts())
             {
-                HelperGO.SetLayerRecursivly(layer, bg.backGroundContainer.gameObject);
+                HelperGO.SetLayerRecursivly(layer, part);
             }
         }
+    }
+
+    //le fond et ses calques, sortis de la camera par ParallaxBackground.Init
+    private List<GameObject> GetBackgroundParts()
+    {
+        List<GameObject> parts = new List<GameObject> { background };
+        foreach (ParallaxBackground bg in parallaxManager.backGroundsParallax)
+        {
+            parts.Add(bg.backGroundContainer.gameObject);
+        }
+        return parts;
     }
 
     public void CopyParallaxValue(CameraController from)
