@@ -1974,7 +1974,10 @@ public class PlayerManager : MonoBehaviour
 					}
                     CmdPlayerPlaySound(CmdPlayer.PlayBodySound, "in_out");
 
-                    loot.SetLootDie();
+                    if (loot != null)
+                    {
+                        loot.SetLootDie();
+                    }
 					OnGameEvent(GameEvent.LootPowerUp);
 			}
 			else if (type == InteractElement.PlayerDead)
