@@ -118,6 +118,7 @@ public class GameEventTests : GameTest
     [Fact]
     public void CompletedChallengeOpensASecretDoorToItsTimedRoom()
     {
+        Random.InitState(3); // a level whose floor-1 secret-door challenge is a loot one
         StartLevel();
         ChallengeObjectProperties[] objects = level.floorDictionnary[1].lootContainer.GetComponentsInChildren<ChallengeObjectProperties>();
         Challenge challenge = objects.Select(p => p.GetChallenge()).First(c => c.GetChallengeReward() == TypeReward.SecretDoor);

@@ -423,7 +423,7 @@ public class RulePlatformFloor : RulePlatform
         while (nbrGen > 0 && canRandom)
         {
             IntPosition newPostion = position.GetCopyWithAdd(sign, 0);
-            canRandom = force || this.CanGenOnSide(newPostion, true, false);
+            canRandom = force || this.CanGenOnSide(newPostion, isRight, false);
 
             if (canRandom)
             {
@@ -1181,8 +1181,8 @@ public class RulePlatformFloor : RulePlatform
         bool isTop = true;
         while (isTop)
         {
-            bool isTNotAccessR = this.TestIsNotAccessibleSquare(position, false, ref currMRight, ref positionkey);
-            bool isTNotAccessL = this.TestIsNotAccessibleSquare(position, true, ref currMLeft, ref positionkey);
+            bool isTNotAccessR = this.TestIsNotAccessibleSquare(position, true, ref currMRight, ref positionkey);
+            bool isTNotAccessL = this.TestIsNotAccessibleSquare(position, false, ref currMLeft, ref positionkey);
             isTop = isTNotAccessR && isTNotAccessL;
 
             if(isTop)
@@ -1228,12 +1228,13 @@ public class RulePlatformFloor : RulePlatform
             }
         }
 
-        for (int i = 1; i <= maxIdx; maxIdx = i, i++)
+        for (int i = 1; i <= maxIdx; i++)
         {
             IntPosition newPosition = position.GetCopyWithAdd(isRight ? i : -i, 0);
             
             if(this.platforms.IsOneOfSquareType(newPosition.keyPosition, new Sprite_Dico[]{ Sprite_Dico.Wall, Sprite_Dico.Sol }))
             {
+                maxIdx = i - 1;
                 if (this.platforms.IsSquareType(Sprite_Dico.Sol, newPosition.keyPosition))
                 {
                     maxIdx++;
