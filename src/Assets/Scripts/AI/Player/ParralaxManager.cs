@@ -509,7 +509,7 @@ public class ParallaxManager : MonoBehaviour
     {
         foreach (ParallaxBackground bg in backGroundsParallax)
         {
-            bg.isEnable = this.enabled;
+            bg.isEnable = enable;
         }
     }
 
@@ -587,6 +587,7 @@ public class ParallaxManager : MonoBehaviour
                                 {
                                     if (visible.bounds.max.x >= mostClosestsSpriteRenderer_HORI[0].bounds.max.x)
                                     {
+                                        mostClosestsSpriteRenderer_HORI.RemoveAll(sr => sr.bounds.max.x < visible.bounds.max.x);
                                         mostClosestsSpriteRenderer_HORI.Add(visible);
                                     }
                                 }
@@ -617,6 +618,7 @@ public class ParallaxManager : MonoBehaviour
                                 {
                                     if (visible.bounds.min.x <= mostClosestsSpriteRenderer_HORI[0].bounds.min.x)
                                     {
+                                        mostClosestsSpriteRenderer_HORI.RemoveAll(sr => sr.bounds.min.x > visible.bounds.min.x);
                                         mostClosestsSpriteRenderer_HORI.Add(visible);
                                     }
                                 }
@@ -651,6 +653,7 @@ public class ParallaxManager : MonoBehaviour
                                 {
                                     if (visible.bounds.max.y >= mostClosestsSpriteRenderer_VERT[0].bounds.max.y)
                                     {
+                                        mostClosestsSpriteRenderer_VERT.RemoveAll(sr => sr.bounds.max.y < visible.bounds.max.y);
                                         mostClosestsSpriteRenderer_VERT.Add(visible);
                                     }
                                 }
@@ -681,6 +684,7 @@ public class ParallaxManager : MonoBehaviour
                                 {
                                     if (visible.bounds.min.y <= mostClosestsSpriteRenderer_VERT[0].bounds.min.y)
                                     {
+                                        mostClosestsSpriteRenderer_VERT.RemoveAll(sr => sr.bounds.min.y > visible.bounds.min.y);
                                         mostClosestsSpriteRenderer_VERT.Add(visible);
                                     }
                                 }
