@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using InControl;
 using UnityEngine;
@@ -194,6 +195,22 @@ public class PlayerTests : GameTest
         Loot(player, tag, name);
         Assert.Equal(counters, Counters());
         if (tag == "LootMysteryObject") Assert.True(manager.playersGlobalData.dicoDataMystery[3]);
+        AssertNoException();
+    }
+
+    // A charged shot that crosses an enemy goes on at the size of a shot one level lower.
+    [Fact]
+    public void ChargedShotCrossingAnEnemyTakesTheSizeOfTheLevelBelow()
+    {
+        GameObject player = StartPlayer();
+        PlayerAttack attack = player.GetComponent<PlayerAttack>();
+        Transform prefab = player.transform.Find("Bullet");
+        Vector3 levelOne = attack.CreateAttackProjectile(prefab, true, 1).transform.localScale;
+        Bullet shot = attack.CreateAttackProjectile(prefab, true, 2);
+        Enemy enemy = Enemies.Generate(Enemies.Goupil().gameObject, new GameObject("EnemyContainer"), 20);
+        Frames(1);
+        Send(shot.gameObject, "OnTriggerEnter2D", enemy.GetComponentsInChildren<PolygonCollider2D>(true).First(c => c.name.Contains(SpineManager.BODY_COLLIDER_NAME)));
+        Assert.Equal(levelOne, shot.transform.localScale);
         AssertNoException();
     }
 

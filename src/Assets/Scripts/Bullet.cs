@@ -274,7 +274,16 @@ public class Bullet : MonoBehaviour {
     void SetScaleFromLevel(int level, bool isOriginal = true)
     {
         var scale = transform.localScale;
-        originalScale = transform.localScale;
+        if (isOriginal)
+        {
+            originalScale = transform.localScale;
+        }
+        else
+        {
+            scale = new Vector3(Mathf.Sign(scale.x) * Mathf.Abs(originalScale.x),
+                                Mathf.Sign(scale.y) * Mathf.Abs(originalScale.y),
+                                originalScale.z);
+        }
         if (isHorizontal)
         {
             scale.y *= 0.3f; // base scale
