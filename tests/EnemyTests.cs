@@ -66,6 +66,22 @@ public class EnemyTests : GameTest
         AssertNoException();
     }
 
+    // A projectile that keeps its colliders while it dies (isAutoCollider) and is touched three times in a step still dies once: one duplicate.
+    [Fact]
+    public void ProjectileTouchedAgainWhileDyingDuplicatesOnce()
+    {
+        Projectile shot = Enemies.Projectile().GetComponent<Projectile>();
+        shot.transform.SetParent(floor.transform);
+        shot.isAutoCollider = true;
+        shot.InitialiseBullet(false);
+        shot.SetDuplicateProperties(1, Vector3.right);
+        Collider2D player = Enemies.Player(0);
+        for (int i = 0; i < 3; i++) Enemies.Send(shot, "OnTriggerEnter2D", player);
+        Frames(60);
+        Assert.Single(floor.GetComponentsInChildren<Projectile>());
+        AssertNoException();
+    }
+
     [Theory]
     [InlineData(TypeBlast.Poison, 3, 1f)]
     [InlineData(TypeBlast.Stun, 0, 0f)]

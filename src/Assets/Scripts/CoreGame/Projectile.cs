@@ -32,6 +32,7 @@ public class Projectile : MonoBehaviour
 	private bool isCirculaire = false;
 
 	private bool isDestroy = false;
+	private bool isDestroyLaunched = false;
 
 	private int nbrDuplicate = 0;
 	private Vector3 directionToAdd;
@@ -171,6 +172,9 @@ public class Projectile : MonoBehaviour
 
 	public void LaunchDestroy()
 	{
+		if (isDestroyLaunched)
+			return;
+		isDestroyLaunched = true;
 		OnFixedUpdate = null;
 		OnUpdate = null;
 		if (!isAutoCollider)
