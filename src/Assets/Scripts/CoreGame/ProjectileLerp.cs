@@ -128,7 +128,7 @@ public class ProjectileLerp : MonoBehaviour
 
     void UpdateTargetedTrajectory()
     {
-        if (currentLerp <= 1)
+        if (currentLerp <= 1 && targetedGo != null)
         {
             UpdatePosTrajectory();
 
