@@ -57,6 +57,7 @@ public class Logger : ScriptableObject
 
         ClearDebugObjectByCategory();
         this.currentUpdateDebugLogGoAllow = this.currentDebugLogGoAllow;
+        OnValidate();
 
         if (this.debugColorPlatform == null || this.debugColorPlatform.Count == 0)
         {
