@@ -60,7 +60,7 @@ public class Challenge { // pour gérer un challenge
 	public Vector3 GetRewardPositionVector(){
 		Vector3 res = objectRefToPositionForReward.transform.position;
 		res.x += vectorToAdd.x;
-		res.y = vectorToAdd.y;
+		res.y += vectorToAdd.y;
 
 		return res;
 	}
