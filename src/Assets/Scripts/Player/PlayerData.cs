@@ -86,7 +86,7 @@ public class PlayerData : MonoBehaviour
     {
         if (currentEnergy + amount <= GetCurrentNbrSlot())
         {
-            currentEnergy = currentEnergy + amount;
+            currentEnergy = Mathf.Max(0, currentEnergy + amount);
         }
         
         if(amount > 0)
