@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -120,6 +121,7 @@ public class SaveData
         if (File.Exists(path))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
             FileStream file = File.Open(path, FileMode.Open);
             if (file != null)
             {
@@ -129,6 +131,49 @@ public class SaveData
             }
         }
         return null;
+    }
+
+    private sealed class SaveDataBinder : SerializationBinder
+    {
+        private static readonly HashSet<Type> allowedTypes = new HashSet<Type>
+        {
+            typeof(GlobalSaveData), typeof(CampaignMode), typeof(CollectionMode), typeof(GlobalPlayersSaveData),
+            typeof(LevelSaveData), typeof(PlayerSaveData), typeof(InventorySaveData), typeof(PowerUpSaveData), typeof(string)
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsAllowed(type))
+            {
+                throw new SerializationException("Type not allowed in save data: " + typeName);
+            }
+            return type;
+        }
+
+        private static bool IsAllowed(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsAllowed(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                if (type.GetGenericTypeDefinition() != typeof(List<>))
+                {
+                    return false;
+                }
+                foreach (Type arg in type.GetGenericArguments())
+                {
+                    if (!IsAllowed(arg))
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            return type.IsPrimitive || type.IsEnum || allowedTypes.Contains(type);
+        }
     }
 
     public void RemoveGlobalSaveData(int indexSave)
