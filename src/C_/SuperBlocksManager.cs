@@ -85,6 +85,7 @@ public class SuperBlocksManager
             for (int j = 0; j < nbrSuperBlocksY; j++)
             {
                 //positionner les blocks des mur et les portes du debut et de fin
+                indexX = -1;
                 if (j == 0 && (startBlockPosition <= floor.indexEntranceBloc && startBlockPosition + nbrBlockInSuperBlockX > floor.indexEntranceBloc))
                 {
                     indexX = floor.indexEntranceBloc;
@@ -927,7 +928,7 @@ public class SuperBlocksManager
     private void LockUpWhenChoose(int key, int previousKey, ref List<int> listIndexToChoose, ref List<int> indexSBLocked)
     {
         int diff = key - previousKey;
-        if (dicoBaseZoneByYSB[key].IsContainsSBWithPowerKey(previousKey))
+        if (dicoBaseZoneByYSB.ContainsKey(previousKey))
         {
             foreach (int indexPowerKeyInSB in dicoBaseZoneByYSB[previousKey].GetIndexSBWithPowerKey())
             {
