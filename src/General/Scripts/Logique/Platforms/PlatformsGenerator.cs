@@ -637,11 +637,12 @@ public class PlatformsGenerator
 
                     int heightNeededToBeReachUnderEnemy = 0;
                     BaseZone baseZone = floor.SuperBlocksManager.GetCorrespondingBaseZoneFromYFloor(pos.yPosition);
+                    int powerKey = (baseZone != null) ? baseZone.GetTotalPowerKey() : 0;
                     GameObject go = floor.Enemies.GetEnemyGoAtPosition(pos);
-                    IntPosition positionToStart = TestIfFlyEnemyIsAccessible(ref rule, ref heightNeededToBeReachUnderEnemy, pos, go, baseZone.GetTotalPowerKey());
+                    IntPosition positionToStart = TestIfFlyEnemyIsAccessible(ref rule, ref heightNeededToBeReachUnderEnemy, pos, go, powerKey);
                     if (positionToStart != null)
                     {
-                        SetSquareType setSqT = CreateAccessSet(rule, positionToStart, heightNeededToBeReachUnderEnemy, baseZone.GetTotalPowerKey(), go);
+                        SetSquareType setSqT = CreateAccessSet(rule, positionToStart, heightNeededToBeReachUnderEnemy, powerKey, go);
                     }
                 }
             }
