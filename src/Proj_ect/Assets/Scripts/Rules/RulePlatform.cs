@@ -49,10 +49,10 @@ public class RulePlatform : Rule
 				if(finalObject!=null)
 					return finalObject;
 			}
-			return GetDefault(RuleObject.Empty);
+			return GetDefault(ruleObject);
 		}
 		catch
-		{   return GetDefault(RuleObject.Empty);
+		{   return GetDefault(ruleObject);
 		}
 	}
 
