@@ -125,10 +125,13 @@ public class RandomToolUtil {
                 int left = (int)total - totalRep;
                 List<int> intervalKey = repartition.Where(pair => pair.Value < limit).Select(pair => pair.Key).ToList();
                 if (intervalKey.Count > 0) {
-                    for (; left > 0; left--) {
+                    for (; left > 0 && intervalKey.Count > 0; left--) {
 
                         int indexOnKeyList = GenBetweenTwoValueIntExclude(0, intervalKey.Count);
                         repartition[intervalKey[indexOnKeyList]]++;
+                        if (repartition[intervalKey[indexOnKeyList]] >= limit) {
+                            intervalKey.RemoveAt(indexOnKeyList);
+                        }
                     }
                 }
             }
