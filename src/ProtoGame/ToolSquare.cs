@@ -302,7 +302,8 @@ class SquareUtil {
     }
 
     public static void AddOneWayEffector(GameObject squareGO) {
-        Collider2D col1 = squareGO.GetComponent<Collider2D>();
+        Collider2D[] cols = squareGO.GetComponents<Collider2D>();
+        Collider2D col1 = cols.Length > 0 ? cols[cols.Length - 1] : null;
 
         if (col1 != null) {
             col1.usedByEffector = true;
@@ -317,11 +318,15 @@ class SquareUtil {
     }
 
     public static void AddNoFrictionSideEffector(GameObject squareGO) {
-        Collider2D col1 = squareGO.GetComponent<Collider2D>();
+        Collider2D[] cols = squareGO.GetComponents<Collider2D>();
+        Collider2D col1 = cols.Length > 0 ? cols[cols.Length - 1] : null;
 
         if (col1 != null) {
             col1.usedByEffector = true;
             PlatformEffector2D platformEff = squareGO.AddComponent<PlatformEffector2D>();
+            if (platformEff == null) {
+                platformEff = squareGO.GetComponent<PlatformEffector2D>();
+            }
             platformEff.useColliderMask = false;
             platformEff.useOneWay = false;
             platformEff.sideArc = 90;
