@@ -45,7 +45,7 @@ public class HelperReflection {
             object componentToLaunchMethod = field.GetValue(objectRef);            
             if(field.FieldType.ToString().Contains(GENERIC_LIST_REFLECTION_CONST)) {               
                 IEnumerable enumerableObject = (IEnumerable)componentToLaunchMethod;
-                foreach(object ennumObject in enumerableObject) {
+                foreach(object ennumObject in enumerableObject ?? new object[0]) {
                     if(ennumObject is T) {
                         objectFinded.Add((T)ennumObject);
                     }
@@ -66,7 +66,7 @@ public class HelperReflection {
             object componentToLaunchMethod = field.GetValue(objectRef);
             if(field.FieldType.ToString().Contains(GENERIC_LIST_REFLECTION_CONST)) {
                 IEnumerable enumerableObject = (IEnumerable)componentToLaunchMethod;
-                foreach(object ennumObject in enumerableObject) {
+                foreach(object ennumObject in enumerableObject ?? new object[0]) {
                     if(ennumObject is T) {
                         return (T)ennumObject;
                     }
