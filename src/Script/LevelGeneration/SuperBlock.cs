@@ -55,11 +55,11 @@ public class SuperBlock : AbstractBlock
             if (isLastRightSuperBlocks && i == startIndexX + nbrDeBlocksLargeur - 1)
             {
                 isLastRight = true;
-                widthSBInSquare += (nbrDeBlocksLargeur -1);
+                widthSBInSquare += (LevelConstant.LEVEL_NBR_SQUARE_BY_BLOC_HORIZONTAL -1);
             }
             else
             { 
-                widthSBInSquare += nbrDeBlocksLargeur;
+                widthSBInSquare += LevelConstant.LEVEL_NBR_SQUARE_BY_BLOC_HORIZONTAL;
             }
 
             int nbrNormalBlocksY = startIndexY + 2;//2 because super block height is 2 blocs without specifc height
