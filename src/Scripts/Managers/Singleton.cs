@@ -7,6 +7,11 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	// garde l'instance entre les scènes
 	protected virtual void Awake()
 	{
+		if (Instance != null && Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		Instance = this as T;
 		DontDestroyOnLoad(gameObject);
 	}

@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var mb in s_Behaviours) mb.m_Destroyed = mb.m_GameObject.m_Destroyed = true;
             s_Behaviours.Clear();
             s_Coroutines.Clear();
             s_DestroyQueue.Clear();
