@@ -306,6 +306,10 @@ public class SpineManager : MonoBehaviour {
         {
             skeletonRoot = skeletonUt.SpawnRoot(SkeletonUtilityBone.Mode.Follow,true,true,true);
         }
+        else
+        {
+            skeletonRoot = skeletonUt.boneRoot.gameObject;
+        }
         foreach (Slot slot in allSlotList)
         {
             GameObject newBone = skeletonUt.SpawnBone(slot.Bone, skeletonRoot.transform, SkeletonUtilityBone.Mode.Follow, true, true,true);
@@ -333,6 +337,10 @@ public class SpineManager : MonoBehaviour {
         if (skeletonUt.boneRoot == null)
         {
             skeletonRoot = skeletonUt.SpawnRoot(SkeletonUtilityBone.Mode.Follow, true, true, true);
+        }
+        else
+        {
+            skeletonRoot = skeletonUt.boneRoot.gameObject;
         }
         foreach (Slot slot in allSlotList)
         {
