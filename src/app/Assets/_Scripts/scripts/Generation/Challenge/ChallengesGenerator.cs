@@ -494,7 +494,9 @@ public class ChallengesGenerator {
                     challengeChoosen = GetRandChallenge(ref listFreeFloor, ref floor, RETRIEVE_TYPE_CHALLENGE);
                 }
                 InitChallenge(challengeChoosen, typeReward, floor, powerUpType);
-                challengeGenerated.Add(challengeChoosen);
+                if (challengeChoosen != null) {
+                    challengeGenerated.Add(challengeChoosen);
+                }
             }
         }
         if (challengeGenerated.Count != properties) {
@@ -563,6 +565,10 @@ public class ChallengesGenerator {
             if (position != null) {
                 floor.SuperBlocksManager.SetPlaceNotValid(position, RuleObject.Loot);
                 floor.SuperBlocksManager.UpdateDataSuperBlocks();
+                var mysteryMesh = challengeDataContainer.GetRewardObject(TypeReward.LootMysteryObject);
+                var mysteryMeshCreated = GenerateChallengeGO(mysteryMesh, floor, position.xPosition, position.yPosition - 0.5f, true);
+                mysteryMeshCreated.name = mysteryMeshCreated.name + "INDEX_" + index;
+                AddChallengeProperties(mysteryMeshCreated, challenge);
             } else {
                 Debug.LogError("Impossible de générer un object mystery : " + index + " dans le floor : " + floor.indexFloor);
             }
