@@ -788,7 +788,6 @@ public class PlayerView : MonoBehaviour
 	{
 		factor = (factor > 1) ? 1 : factor;
 		factor = (factor < 0) ? 0 : factor;
-		factor = factor * 255f;
 		skeletonBODY.r = factor;
 		skeletonBODY.g = factor;
 		skeletonBODY.b = factor;
