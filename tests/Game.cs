@@ -32,7 +32,7 @@ public abstract class GameTest : IDisposable
 
     protected static void Frames(int n) { for (int i = 0; i < n; i++) UnityPlayer.Step(); }
 
-    // What the game logged; a script's exception is logged by the frame loop, as Unity does, so a job's test checks there was none.
+    // What the game logged; a script's exception is logged by the frame loop, as Unity does, so a test checks there was none.
     protected void AssertNoException() { Assert.DoesNotContain("Exception", log.ToString()); }
 
     public void Dispose()

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 3: the main menu (save slots, options) and the level menu (free mode, tutorial, campaign, character choice) up to GlobalManager.StartGame.
+// The main menu (save slots, options) and the level menu (free mode, tutorial, campaign, character choice) up to GlobalManager.StartGame.
 public class MenuTests : GameTest
 {
     readonly InputDevice pad1 = new InputDevice("Pad1"), pad2 = new InputDevice("Pad2");

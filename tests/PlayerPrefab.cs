@@ -7,7 +7,7 @@ using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-// The player prefab (survey B §6) under "RootPlayer", the "UIGameScene" HUD, and the GlobalManager with save slot 1.
+// The player prefab under "RootPlayer", the "UIGameScene" HUD, and the GlobalManager with save slot 1.
 public static class PlayerPrefab
 {
     public static readonly string[] SoundChannels = { "BodySound", "PWASound", "PWASoundCon", "PWJSound", "PWPSound", "PWUpInvincibility", "PWUpInvincibilityActivate", "PWShield", "PWUI", "EffectSound" };
@@ -111,7 +111,7 @@ public static class PlayerPrefab
         return player;
     }
 
-    // The HUD hierarchy PlayerUI and PlayerGlobalUI look for (survey B §6), plus the views.
+    // The HUD hierarchy PlayerUI and PlayerGlobalUI look for, plus the views.
     public static GameObject BuildUI()
     {
         GameObject ui = new GameObject("UIRoot", typeof(RectTransform));

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-// The "UIGameScene" views as their prefabs hold them (survey D2 §6): pause, results, game over, tutorial, the yes/no pop-up and the EventSystem.
+// The "UIGameScene" views as their prefabs hold them: pause, results, game over, tutorial, the yes/no pop-up and the EventSystem.
 public static class Views
 {
     public static readonly string[] TutorialSteps = { "Move", "Jump", "Glide" };
