@@ -1,6 +1,7 @@
 using static GameTest;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Spine;
 using Spine.Unity;
@@ -93,6 +94,12 @@ public static class Enemies
         player.layer = LayerMask.NameToLayer("Player");
         player.transform.position = new Vector3(x, 0, 0);
         return player.GetComponent<Collider2D>();
+    }
+
+    // The enemy's collider of a Spine slot (body, attack, protect), as SpineManager names it.
+    public static GameObject Collider(Enemy enemy, string slot)
+    {
+        return enemy.GetComponentsInChildren<PolygonCollider2D>(true).First(c => c.name.Contains(slot)).gameObject;
     }
 
     // An instance as RuleEnemy.GenerateEnemyStatic makes it (EnemiesGenerator, Create_Foo, Chicken), under a floor container.

@@ -27,11 +27,6 @@ public class EnemyTests : GameTest
         return Mathf.Abs(enemy.transform.position.x - x);
     }
 
-    static GameObject Collider(Enemy enemy, string slot)
-    {
-        return enemy.GetComponentsInChildren<PolygonCollider2D>(true).First(c => c.name.Contains(slot)).gameObject;
-    }
-
     [Fact]
     public void EnemyFromRuleEnemyPatrolsShootsTheDetectedPlayerAndDies()
     {
@@ -57,8 +52,8 @@ public class EnemyTests : GameTest
         Assert.Equal(STATE.MOVE, enemy.GetCurrentState());
 
         enemy.onGameEvent = Record;
-        Assert.False(enemy.OnEnemyIsHurt(1, true, Collider(enemy, SpineManager.PROTECT_COLLIDER_NAME)));
-        Assert.True(enemy.OnEnemyIsHurt(1, true, Collider(enemy, SpineManager.BODY_COLLIDER_NAME)));
+        Assert.False(enemy.OnEnemyIsHurt(1, true, Enemies.Collider(enemy, SpineManager.PROTECT_COLLIDER_NAME)));
+        Assert.True(enemy.OnEnemyIsHurt(1, true, Enemies.Collider(enemy, SpineManager.BODY_COLLIDER_NAME)));
         Assert.Equal(STATE.DIE, enemy.GetCurrentState());
         Assert.Contains("ChallengeUpdated:KillEnemy", raised);
         Frames(30);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using InControl;
 using UnityEngine;
@@ -209,7 +208,7 @@ public class PlayerTests : GameTest
         Bullet shot = attack.CreateAttackProjectile(prefab, true, 2);
         Enemy enemy = Enemies.Generate(Enemies.Goupil().gameObject, new GameObject("EnemyContainer"), 20);
         Frames(1);
-        Send(shot.gameObject, "OnTriggerEnter2D", enemy.GetComponentsInChildren<PolygonCollider2D>(true).First(c => c.name.Contains(SpineManager.BODY_COLLIDER_NAME)));
+        Send(shot.gameObject, "OnTriggerEnter2D", Enemies.Collider(enemy, SpineManager.BODY_COLLIDER_NAME).GetComponent<Collider2D>());
         Assert.Equal(levelOne, shot.transform.localScale);
         AssertNoException();
     }
